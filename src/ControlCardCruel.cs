@@ -1,0 +1,629 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
+
+[Serializable]
+public class ControlCardCruel : MonoBehaviour
+{
+	public AudioClip flip;
+
+	public AudioClip fly;
+
+	public AudioClip[] drops;
+
+	public Color gris;
+
+	private Vector3 screenSpace;
+
+	private Vector3 offset;
+
+	private Vector3 originalyposition;
+
+	private Quaternion originalrotation;
+
+	private bool grabbed;
+
+	[NonSerialized]
+	public static bool grabbing;
+
+	public int mynumber;
+
+	public int mysuite;
+
+	public int mycolor;
+
+	public bool thelast;
+
+	public bool flipable;
+
+	public bool thebase;
+
+	public bool playing;
+
+	public bool helper;
+
+	public Transform cardsRoot;
+
+	[NonSerialized]
+	public static int thenumber;
+
+	[NonSerialized]
+	public static bool thebasegrabed;
+
+	[NonSerialized]
+	public static int thesuite;
+
+	[NonSerialized]
+	public static int thecolor;
+
+	[NonSerialized]
+	public static Transform thecard;
+
+	[NonSerialized]
+	public static bool placeable;
+
+	[NonSerialized]
+	public static Transform theplace;
+
+	[NonSerialized]
+	public static float placeoffset;
+
+	private bool checksons;
+
+	private bool checkparents;
+
+	[NonSerialized]
+	public static bool mainbaseplace;
+
+	private float doubleclickTime;
+
+	private float clickTime;
+
+	private bool doubleclicked;
+
+	[NonSerialized]
+	public static float placerange;
+
+	private Array positions;
+
+	private Array rotations;
+
+	private Array parents;
+
+	private Array flipables;
+
+	private Array thelasts;
+
+	private Array thebases;
+
+	private Array helpers;
+
+	private Array players;
+
+	private Array layers;
+
+	private bool donotsave;
+
+	[NonSerialized]
+	public static Transform lastclicked;
+
+	private bool bypasslast;
+
+	private bool droping;
+
+	[NonSerialized]
+	public static bool checklenght;
+
+	private Texture2D temptext;
+
+	[NonSerialized]
+	public static bool undoing;
+
+	public ControlCardCruel () {
+		doubleclickTime = 0.5f;
+		clickTime = -999f;
+	}
+
+	static ControlCardCruel () {}
+
+	public virtual void Start ()
+	{
+		undoing = false;
+		grabbing = false;
+		thenumber = 0;
+		thebasegrabed = false;
+		thesuite = 0;
+		thecolor = 0;
+		placeoffset = 0.4f;
+		checksons = true;
+		checkparents = false;
+		mainbaseplace = false;
+		placerange = 2f;
+		positions = new Array();
+		rotations = new Array();
+		parents = new Array();
+		flipables = new Array();
+		thelasts = new Array();
+		thebases = new Array();
+		helpers = new Array();
+		players = new Array();
+		layers = new Array();
+		donotsave = false;
+		bypasslast = false;
+		droping = false;
+		checklenght = false;
+		if ((bool)((UnityEngine.Object)this.GetComponent<Renderer>().material.GetTexture("_BumpMap")))
+			temptext = (Texture2D)this.GetComponent<Renderer>().material.GetTexture("_BumpMap");
+	}
+
+	/// <summary>
+	/// Undo restores the card in two frames: first it detaches and moves to the saved pose, then, a
+	/// frame later, it re-parents and restores its flags, so children and parents are not dragged
+	/// along while the card is moved.
+	/// </summary>
+	public virtual IEnumerator UndoMove ()
+	{
+		undoing = true;
+		if (this.positions.length > 0 && this.rotations.length > 0)
+		{
+			this.transform.parent = null;
+			// Children are detached so they stay in place instead of moving with this card.
+			this.transform.DetachChildren();
+			this.transform.position = (Vector3)this.positions.Pop();
+			this.transform.rotation = (Quaternion)this.rotations.Pop();
+			this.GetComponent<Rigidbody>().velocity = Vector3.zero;
+			this.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+			// bypasslast stays true between the two frames of an undo.
+			this.bypasslast = true;
+		}
+		yield return null;
+		if (this.parents.length > 0 && this.flipables.length > 0)
+		{
+			this.transform.parent = (Transform)this.parents.Pop();
+			this.flipable = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.flipables.Pop());
+			this.thelast = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thelasts.Pop());
+			this.thebase = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thebases.Pop());
+			this.helper = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.helpers.Pop());
+			this.playing = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.players.Pop());
+			this.gameObject.layer = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(this.layers.Pop());
+			this.bypasslast = false;
+		}
+		undoing = false;
+	}
+
+	/// <summary>
+	/// Drops the newest saved state without applying it; every stack must have an entry or Pop
+	/// fails.
+	/// </summary>
+	public virtual void PopAllPiles ()
+	{
+		this.positions.Pop();
+		this.rotations.Pop();
+		this.parents.Pop();
+		this.flipables.Pop();
+		this.thelasts.Pop();
+		this.thebases.Pop();
+		this.helpers.Pop();
+		this.players.Pop();
+		this.layers.Pop();
+	}
+
+	public virtual void OnMouseDown ()
+	{
+		if (undoing)
+			return;
+		if (!GameController.animating)
+		{
+			if (this.thelast && this.playing && !this.grabbed)
+			{
+				// Every one of the 52 cards saves its state before a move, so an undo can restore
+				// the whole table, not just the dragged card.
+				int num = 0;
+				int num2 = 52;
+				while (num < num2)
+				{
+					CreateCardsCruel.CardsArray[num].card.SendMessage("SavePosition");
+					num++;
+				}
+				CreateCardsCruel.saveGame = true;
+				CreateCardsCruel.MovesArray.Push(false);
+				// QuantArray records how many helper entries were pushed for this move, so a
+				// cancelled drop or an undo can pop exactly that many from HelpingArray.
+				CreateCardsCruel.QuantArray.Push(CreateCardsCruel.HelperArray.length);
+				int length = CreateCardsCruel.HelperArray.length;
+				int num3 = 0;
+				while (num3 < length)
+				{
+					// Helpers are pushed in reverse order, last first.
+					CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - num3]);
+					num3++;
+				}
+				ControlCardCruel.lastclicked = this.transform;
+			}
+			if (this.thelast && !this.flipable && this.playing && !this.grabbed)
+			{
+				ControlCardCruel.placeable = false;
+				this.originalyposition = this.transform.position;
+				this.originalrotation = this.transform.rotation;
+				Component[] componentsInChildren = this.GetComponentsInChildren(typeof(Rigidbody));
+				Component[] obj = componentsInChildren;
+				int num4 = 0;
+				int num5 = ((System.Array)obj).Length;
+				for (; num4 < num5; num4++)
+				{
+					((Rigidbody)obj[num4]).useGravity = false;
+					((Rigidbody)obj[num4]).velocity = Vector3.zero;
+					((Rigidbody)obj[num4]).angularVelocity = Vector3.zero;
+				}
+				float num6 = 1f;
+				Vector3 position = this.transform.position;
+				position.y = num6;
+				this.transform.position = position;
+				if (this.gameObject.layer == 9)
+				{
+					this.gameObject.layer = 10;
+				}
+				this.screenSpace = Camera.main.WorldToScreenPoint(this.transform.position);
+				// The depth is corrected by how far the cursor sits above the card on screen,
+				// scaled by the tangent of the camera pitch, so a tilted camera keeps the card
+				// under the cursor; a pitch of 0 divides by zero.
+				float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * ((float)Math.PI / 180f)) / Mathf.Sin(CameraControl.y * ((float)Math.PI / 180f));
+				this.offset = this.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, z));
+				ControlCardCruel.thenumber = this.mynumber;
+				ControlCardCruel.thebasegrabed = this.thebase;
+				ControlCardCruel.thesuite = this.mysuite;
+				ControlCardCruel.thecolor = this.mycolor;
+				ControlCardCruel.thecard = this.transform;
+				this.grabbed = true;
+				ControlCardCruel.grabbing = true;
+			}
+		}
+		// A second press within 0.5 seconds of the last release counts as a double-click and
+		// widens placerange from 2 to 200, so any legal pile can accept the card.
+		if (!(UnityEngine.Time.time >= this.clickTime + this.doubleclickTime) && !this.doubleclicked)
+		{
+			this.doubleclicked = true;
+			ControlCardCruel.placerange = 200f;
+		}
+		else
+		{
+			this.doubleclicked = false;
+		}
+	}
+
+	public virtual void OnMouseDrag ()
+	{
+		if (undoing)
+			return;
+		if (this.grabbed && !GameController.animating)
+		{
+			float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * (Mathf.PI / 180f)) / Mathf.Sin(CameraControl.y * (Mathf.PI / 180f));
+			float x = Input.mousePosition.x;
+			Vector3 mousePosition = Input.mousePosition;
+			Vector3 position = new Vector3(x, mousePosition.y, z);
+			Vector3 target = Camera.main.ScreenToWorldPoint(position) + this.offset;
+			float num = 1f;
+			Vector3 position2 = this.transform.position;
+			position2.y = num;
+			this.transform.position = position2;
+			float x2 = target.x;
+			position2 = this.transform.position;
+			position2.x = x2;
+			this.transform.position = position2;
+			float z2 = target.z;
+			position2 = this.transform.position;
+			position2.z = z2;
+			this.transform.position = position2;
+		}
+	}
+
+	public virtual IEnumerator OnMouseUp ()
+	{
+		if (undoing)
+		{
+			yield break;
+		}
+		this.clickTime = UnityEngine.Time.time;
+		// The double-click flag is cleared on release, so a third quick click does not count
+		// again.
+		if (this.doubleclicked)
+			this.doubleclicked = false; 
+		if (!GameController.animating)
+		{
+			if (this.grabbed)
+			{
+				if (ControlCardCruel.placeable)
+				{
+					// The card becomes a child of the target pile and is offset 0.4 in x so it
+					// sits beside the card beneath it.
+					this.transform.parent = ControlCardCruel.theplace;
+					this.gameObject.layer = 9;
+					Vector3 destpos = ControlCardCruel.theplace.position;
+					destpos.x = destpos.x + ControlCardCruel.placeoffset;
+					StartCoroutine(MoveCard(destpos));
+					if (ControlCardCruel.mainbaseplace)
+					{
+						this.thebase = true;
+						ControlCardCruel.mainbaseplace = false;
+					}
+					else
+					{
+						this.thebase = false;
+					}
+					this.checkparents = true;
+					this.helper = false;
+				}
+				else
+				{
+					// A drop more than 2.5 units from the start animates back; a shorter one snaps
+					// back at once.
+					if (!((this.originalyposition - this.transform.position).magnitude <= 2.5f)) 
+						StartCoroutine(MoveCard(this.originalyposition));
+					else
+						this.transform.position = this.originalyposition;
+					
+					// Pop all piles
+					int num = 0;
+					int num2 = 52;
+					while (num < num2)
+					{
+						CreateCardsCruel.CardsArray[num].card.SendMessage("PopAllPiles");
+						num = 1 + num;
+					}
+					CreateCardsCruel.MovesArray.Pop();
+					int num3 = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(CreateCardsCruel.QuantArray.Pop());
+					int num4 = 0;
+					while (num4 < num3)
+					{
+						CreateCardsCruel.HelpingArray.Pop();
+						num4++;
+					}
+					
+				}
+			
+				float num5 = 1f;
+				Vector3 position = this.transform.position;
+				position.y = num5;
+				this.transform.position = position;
+				ControlCardCruel.placerange = 2f;
+				ControlCardCruel.placeable = false;
+				this.transform.rotation = this.originalrotation;
+				// Gravity stays off until the move animation ends, so physics does not pull the
+				// card away mid-flight.
+				while (GameController.animating) { yield return null; }
+				Component[] array = this.GetComponentsInChildren(typeof(Rigidbody));
+				Component[] obj = array;
+				int num6 = 0;
+				int num7 = ((System.Array)obj).Length;
+				for (; num6 < num7; num6++)
+				{
+					((Rigidbody)obj[num6]).useGravity = true;
+					((Rigidbody)obj[num6]).velocity = Vector3.zero;
+					((Rigidbody)obj[num6]).angularVelocity = Vector3.zero;
+				}
+				
+				// droping makes the next collision play a drop sound once.
+				this.droping = true;
+				this.grabbed = false;
+				ControlCardCruel.grabbing = false;
+				StartCoroutine(DelayedCheck());
+				
+			}
+			else
+			{
+				if (this.flipable && this.thelast)
+				{
+					float num8 = 1f;
+					Vector3 position2 = this.transform.position;
+					position2.y = num8;
+					this.transform.position = position2;
+					StartCoroutine(FlipCard());
+					this.flipable = false;
+				}
+				// A card that is not in play is a stock card; clicking it, unless it is a base
+				// card whose mycolor is not 4, starts a redeal and records it as a move.
+				if (!this.playing && (this.thebase && this.mycolor == 4 || !this.thebase))
+				{
+					CreateCardsCruel.redeal = true;
+					int num9 = 0;
+					int num10 = 52;
+					while (num9 < num10)
+					{
+						CreateCardsCruel.CardsArray[num9].card.SendMessage("SavePosition");
+						num9++;
+					}
+					CreateCardsCruel.saveGame = true;
+					CreateCardsCruel.MovesArray.Push(true);
+					CreateCardsCruel.QuantArray.Push(CreateCardsCruel.HelperArray.length);
+					int length = CreateCardsCruel.HelperArray.length;
+					int num11 = 0;
+					while (num11 < length)
+					{
+						CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - num11]);
+						num11++;
+					}
+					ControlCardCruel.lastclicked = this.transform;
+				}
+			}
+			// Clearing the held card's values lets other cards know nothing is being dragged.
+			ControlCardCruel.thenumber = 0;
+			ControlCardCruel.thebasegrabed = false;
+			ControlCardCruel.thesuite = 0;
+			ControlCardCruel.thecolor = 0;
+		}
+	}
+
+	public virtual IEnumerator FlipCard ()
+	{
+		float num = UnityEngine.Time.time;
+		Quaternion rotation = this.transform.rotation;
+		// animating blocks all card input until the flip ends; the card is kinematic so physics
+		// does not disturb the rotation.
+		GameController.animating = true;
+		this.GetComponent<Rigidbody>().isKinematic = true;
+		this.GetComponent<AudioSource>().clip = this.flip;
+		this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.5f);
+		this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+		this.GetComponent<AudioSource>().Play();
+		float num2 = CameraControl.timeAnim;
+		// Rotation is rebuilt from the start each frame, so after timeAnim seconds the card has
+		// turned exactly 180 degrees about its own up axis.
+		while (UnityEngine.Time.time < num + num2)
+		{
+			yield return null;
+			float num3 = UnityEngine.Time.time - num;
+			this.transform.rotation = rotation;
+			this.transform.Rotate(Vector3.up, -180f * num3 / num2);
+		}
+		this.transform.rotation = rotation;
+		this.transform.Rotate(Vector3.up, -180f);
+		this.droping = true;
+		this.GetComponent<Rigidbody>().isKinematic = false;
+		this.GetComponent<Rigidbody>().WakeUp();
+		GameController.animating = false;
+	}
+
+	public virtual IEnumerator MoveCard (Vector3 destino)
+	{
+		float num = UnityEngine.Time.time;
+		Vector3 position = this.transform.position;
+		GameController.animating = true;
+		this.GetComponent<Rigidbody>().isKinematic = true;
+		this.GetComponent<AudioSource>().clip = this.fly;
+		this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.5f);
+		this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+		// The fly sound only plays for moves longer than 4 units.
+		if (!((this.transform.position - destino).magnitude <= 4f))
+		{
+			this.GetComponent<AudioSource>().Play();
+		}
+		float num2 = CameraControl.timeAnim;
+		while (UnityEngine.Time.time < num + num2)
+		{
+			yield return null;
+			float num3 = UnityEngine.Time.time - num;
+			this.transform.position = Vector3.Lerp(position, destino, num3 / num2);
+		}
+		this.transform.position = destino;
+		this.droping = true;
+		this.GetComponent<Rigidbody>().isKinematic = false;
+		this.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		this.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+		this.GetComponent<Rigidbody>().WakeUp();
+		GameController.animating = false;
+	}
+
+	/// <summary>
+	/// checklenght stays true for 3 seconds after a drop; the game check is requested after 1
+	/// second, once the card has settled.
+	/// </summary>
+	public virtual IEnumerator DelayedCheck ()
+	{
+		ControlCardCruel.checklenght = true;
+		CreateCardsCruel.movescounter++;
+		yield return new WaitForSeconds(1);
+		CreateCardsCruel.checkgame = true;
+		yield return new WaitForSeconds(2);
+		ControlCardCruel.checklenght = false;
+	}
+
+	public virtual void OnCollisionEnter ()
+	{
+		if (this.droping)
+		{
+			// The drop sound is chosen by the selected set, which must be a valid index into
+			// drops.
+			this.GetComponent<AudioSource>().clip = this.drops[GUISettingss.selectionSet];
+			this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.5f);
+			this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+			this.GetComponent<AudioSource>().Play();
+			this.droping = false;
+		}
+	}
+
+	public virtual void ApplyNumber (object tnumber)
+	{
+		this.mynumber = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(tnumber);
+	}
+
+	public virtual void ApplySuite (object tsuite)
+	{
+		this.mysuite = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(tsuite);
+	}
+
+	public virtual void ApplyColor (object tcolor)
+	{
+		this.mycolor = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(tcolor);
+	}
+
+	public virtual void MakeLast (object tlast)
+	{
+		this.thelast = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(tlast);
+	}
+
+	public virtual void MakeFlipable (object tflip)
+	{
+		this.flipable = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(tflip);
+	}
+
+	public virtual void MakeBase (object tbase)
+	{
+		this.thebase = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(tbase);
+	}
+
+	public virtual void MakePlaying (object tplay)
+	{
+		this.playing = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(tplay);
+	}
+
+	public virtual void MakeHelper (object thelp)
+	{
+		this.helper = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(thelp);
+	}
+
+	/// <summary>
+	/// donotsave guards against saving twice if SavePosition is reached again while a save is in
+	/// progress; all nine stacks are pushed together so they stay the same length.
+	/// </summary>
+	public virtual void SavePosition ()
+	{
+		if (!this.donotsave)
+		{
+			this.donotsave = true;
+			this.positions.Push(this.transform.position);
+			this.rotations.Push(this.transform.rotation);
+			this.parents.Push(this.transform.parent);
+			this.flipables.Push(this.flipable);
+			this.thelasts.Push(this.thelast);
+			this.thebases.Push(this.thebase);
+			this.helpers.Push(this.helper);
+			this.players.Push(this.playing);
+			this.layers.Push(this.gameObject.layer);
+			this.donotsave = false;
+		}
+	}
+
+	/// <summary>
+	/// Only runs when no card is held, with thenumber 0; it simulates a double-click so the card
+	/// goes to any legal pile within range 200.
+	/// </summary>
+	public virtual IEnumerator TryAutoPlay ()
+	{
+		if (ControlCardCruel.thenumber == 0)
+		{
+			this.OnMouseDown();
+			this.doubleclicked = true;
+			ControlCardCruel.placerange = 200f;
+			// Waiting one frame lets the pile under the widened range report placeable before the
+			// release.
+			yield return null;
+			StartCoroutine(this.OnMouseUp());
+		}
+	}
+
+	public virtual void Main ()
+	{
+	}
+}

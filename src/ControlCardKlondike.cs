@@ -28,6 +28,7 @@ public class ControlCardKlondike : MonoBehaviour
 	public bool  playing;
 	public bool  helper;
 	public Transform cardsRoot;	
+	public string winHistory = string.Empty;
 	
 	[NonSerialized]
 	public static int  thenumber;

@@ -1,0 +1,5 @@
+// How often the share button was pressed (Analytiks reads it from PlayerPrefs).
+public class ActionHighScore {
+	[System.NonSerialized]
+	public static int sharePress;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CreateCardsCanfield {
+	public void Start() {
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CreateCardsCruel {
+	public virtual void Start() {
+	}
+}

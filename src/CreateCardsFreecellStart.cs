@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CreateCardsFreecell {
+	public virtual void Start() {
+	}
+}

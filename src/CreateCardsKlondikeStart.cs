@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CreateCardsKlondike {
+	public virtual void Start() {
+	}
+}

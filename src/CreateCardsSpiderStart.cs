@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CreateCardsSpider {
+	public virtual void Start() {
+	}
+}

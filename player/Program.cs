@@ -122,7 +122,7 @@ public static class Program
 	}
 
 	public static GameObject Find(string id) =>
-		ids.FirstOrDefault(p => p.Value == int.Parse(id) && p.Key).Key ?? throw new KeyNotFoundException("no object #" + id);
+		Pieces().Select(Id).Count() < 0 ? null : ids.FirstOrDefault(p => p.Value == int.Parse(id) && p.Key).Key ?? throw new KeyNotFoundException("no object #" + id);
 
 	static int Field(MonoBehaviour s, string name) => (int)s.GetType().GetField(name).GetValue(s);
 
@@ -135,7 +135,9 @@ public static class Program
 		if (Engine.LastSound != null) o.WriteLine("last sound " + Engine.LastSound.clip?.name + " volume " + Engine.LastSound.volume.ToString("0.00", CultureInfo.InvariantCulture));
 		foreach (Engine.Control c in Engine.Controls)
 			o.WriteLine("gui " + c.Index + " " + c.Kind + " \"" + c.Text + "\"" + (c.Value != null ? " = " + c.Value : "") + (c.Enabled ? "" : " (disabled)") + " " + c.Rect);
-		foreach (GameObject g in Pieces())
+		List<GameObject> pieces = Pieces();
+		pieces.ForEach(g => Id(g));
+		foreach (GameObject g in pieces.OrderBy(Id))
 		{
 			MonoBehaviour s = Script(g);
 			bool up = (g.transform.rotation * Vector3.forward).y > 0;

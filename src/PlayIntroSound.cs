@@ -93,6 +93,7 @@ public class PlayIntroSound  : MonoBehaviour
         for (int i = 0; i < 12; i++) { if (LanguageManager.langNames[i] == sysLang) defaultLanguage = i; }
 
         GUISettingss.defaultLanguage = PlayerPrefs.GetInt("Language", defaultLanguage);
+        StartCoroutine(LanguageManager.LoadLanguage(GUISettingss.defaultLanguage));
         string defaultLangVersions = "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
         GUISettingss.langsVersions = PlayerPrefs.GetString("LangVersions", defaultLangVersions);
         if (GUISettingss.langsVersions.Length < 50) GUISettingss.langsVersions = defaultLangVersions;

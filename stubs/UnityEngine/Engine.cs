@@ -232,7 +232,7 @@ namespace StandIn
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || (!f.IsPublic && t.Assembly != typeof(Engine).Assembly)) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || (!f.IsPublic && t.Assembly != typeof(Engine).Assembly)) continue;
 					object v = f.GetValue(from);
 					if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
 					else if (v is Object[] arr && arr.GetType().GetElementType() != typeof(Material))

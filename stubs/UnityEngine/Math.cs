@@ -81,8 +81,8 @@ namespace UnityEngine
 			{
 				float m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
 				float m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z), m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z);
-				double ax = System.Math.Asin(System.Math.Clamp(-m12, -1f, 1f)), ay, az;
-				if (System.Math.Abs(m12) < 0.99999f) { ay = System.Math.Atan2(m02, m22); az = System.Math.Atan2(m10, m11); }
+				double ax = System.Math.Atan2(-m12, System.Math.Sqrt(m02 * m02 + m22 * m22)), ay, az;
+				if (System.Math.Abs(m12) < 0.9999f) { ay = System.Math.Atan2(m02, m22); az = System.Math.Atan2(m10, m11); }
 				else { ay = System.Math.Atan2(-m20, m00); az = 0; }
 				return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
 			}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+	[Fact]
+	public void TheIntroRestoresTheSettingsCountsTheRunStaysLockedAndGoesToTheTable()
+	{
+		Harness.Launch(prefs: () =>
+		{
+			PlayerPrefs.SetFloat("VolumeFX", 0.25f);
+			PlayerPrefs.SetInt("TileSet", 4);
+			PlayerPrefs.SetInt("CamLocked", 1);
+			PlayerPrefs.SetInt("Language", 3);
+			PlayerPrefs.SetInt("Runs", 6);
+		});
+		Assert.Equal(0.25f, GUISettingss.volumeFX);
+		Assert.Equal(4, GUISettingss.selectionSet);
+		Assert.True(GUISettingss.camlocked);
+		Assert.Equal(3, GUISettingss.defaultLanguage);
+		Assert.Equal(7, PlayerPrefs.GetInt("Runs"));
+		Assert.False(GUIAbout.unlocked);
+		Assert.Equal("Game", Application.loadedLevelName);
+		Assert.Contains("[scene] Game", Harness.Output.ToString());
+	}
+}

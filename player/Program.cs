@@ -131,8 +131,10 @@ public static class Program
 		var o = Engine.Out;
 		o.WriteLine("scene " + Engine.LevelName);
 		Camera cam = Camera.main;
-		if (cam != null) o.WriteLine("camera at " + cam.transform.position + " angles " + cam.transform.eulerAngles);
 		if (Engine.LastSound != null) o.WriteLine("last sound " + Engine.LastSound.clip?.name + " volume " + Engine.LastSound.volume.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (GameObject g in Engine.Live().Where(g => g.activeInHierarchy && Script(g) == null && g.GetComponent<MonoBehaviour>() is not ControlCardKlondike))
+			o.WriteLine("object " + g.name + " at " + g.transform.position + " angles " + g.transform.eulerAngles
+				+ (g.GetComponent<Light>() is Light l ? " shadows " + l.shadows : ""));
 		foreach (Engine.Control c in Engine.Controls)
 			o.WriteLine("gui " + c.Index + " " + c.Kind + " \"" + c.Text + "\"" + (c.Value != null ? " = " + c.Value : "") + (c.Enabled ? "" : " (disabled)") + " " + c.Rect);
 		List<GameObject> pieces = Pieces();

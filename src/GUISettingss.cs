@@ -98,6 +98,23 @@ public void Start (){
 	prevLang = defaultLanguage;
 }
 
+public void OnDestroy (){
+	// Leaving the screen, or quitting, keeps its values; PlayIntroSound reads them at the next start.
+	UnityEngine.PlayerPrefs.SetFloat("VolumeFX", volumeFX);
+	UnityEngine.PlayerPrefs.SetFloat("VolumeBG", volumeBG);
+	UnityEngine.PlayerPrefs.SetInt("FasterRender", fasterRender ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("Level", selectionLevel);
+	UnityEngine.PlayerPrefs.SetInt("TileSet", selectionSet);
+	UnityEngine.PlayerPrefs.SetInt("ShowTable", showTable ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("CamLocked", camlocked ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("AutoPlay", autoplay ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("TwoSuits", doublesuit ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("ExpertMode", expertmode ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("SingleCard", singlecard ? 1 : 0);
+	UnityEngine.PlayerPrefs.SetInt("Language", defaultLanguage);
+	UnityEngine.PlayerPrefs.Save();
+}
+
 public void OnGUI (){
 	// Shifts the whole upper layout 20 units up.
 	float coorde = - 20;

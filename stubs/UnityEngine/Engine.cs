@@ -1,5 +1,6 @@
 // Stand-in of the engine's player loop (Unity itself is not on this machine). The start program and the
 // tests drive it: they build scenes in code (SceneBuilder), run frames, and feed keys, the mouse and GUI clicks.
+// Destroying an object (a scene unload, quitting) calls its OnDestroy.
 // Per frame: Awake/Start of new behaviours, the physics step (a body let go of lands: OnCollisionEnter),
 // mouse messages, Update, coroutines, LateUpdate, OnGUI, then destruction and a requested scene load.
 using System;
@@ -179,6 +180,7 @@ namespace StandIn
 			if (o.destroyed) return;
 			if (o is GameObject g)
 			{
+				foreach (Component c in g.components.ToArray()) if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
 				StopCoroutinesUnder(g);
 				foreach (Transform c in g.transform.children.ToArray()) DestroyNow(c.gameObject);
 				g.transform.parent = null;
@@ -188,7 +190,11 @@ namespace StandIn
 			else if (o is Component c)
 			{
 				c.gameObject.components.Remove(c);
-				if (c is MonoBehaviour mb) StopCoroutines(mb);
+				if (c is MonoBehaviour mb)
+				{
+					if (mb.awoken) Call(mb, "OnDestroy");
+					StopCoroutines(mb);
+				}
 			}
 			o.destroyed = true;
 		}
@@ -232,7 +238,7 @@ namespace StandIn
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || (!f.IsPublic && t.Assembly != typeof(Engine).Assembly)) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || (!f.IsPublic && t.Assembly != typeof(Engine).Assembly)) continue;
 					object v = f.GetValue(from);
 					if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
 					else if (v is Object[] arr && arr.GetType().GetElementType() != typeof(Material))
@@ -407,6 +413,7 @@ namespace StandIn
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (!mb.destroyed && !mb.gameObject.asset) Call(mb, "OnApplicationQuit");
+			foreach (GameObject g in Live()) if (g.transform.parent == null) DestroyNow(g);
 			PlayerPrefs.Save();
 		}
 

@@ -1,0 +1,33 @@
+using System.IO;
+using System.Threading;
+using Xunit;
+
+public class AnalytiksTests
+{
+	[Fact]
+	public void TheGameReportsTheDeviceAndTheStartToTheStatisticsServer()
+	{
+		var received = new StringWriter();
+		using var stop = new CancellationTokenSource();
+		var server = StatsServer.Run(8791, received, stop.Token);
+		string configured = Apps.serverAddress;
+		Apps.serverAddress = "localhost:8791";
+		try
+		{
+			Harness.Launch();
+			Harness.Do("wait 1");
+		}
+		finally
+		{
+			Apps.serverAddress = configured;
+			stop.Cancel();
+			server.Wait();
+		}
+		string log = received.ToString();
+		Assert.Contains("POST /Solitaire/data.php\n  action=device", log.Replace("\r", ""));
+		Assert.Contains("  action=event", log);
+		Assert.Contains("  winhistory=", log);
+		Assert.Contains("  version=4.2.2.0", log);
+		Assert.Contains("GET /apps/Solitaire/count.php", log);
+	}
+}

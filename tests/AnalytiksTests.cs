@@ -1,11 +1,12 @@
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 public class AnalytiksTests
 {
 	[Fact]
-	public void TheGameReportsTheDeviceAndTheStartToTheStatisticsServer()
+	public async Task TheGameReportsTheDeviceAndTheStartToTheStatisticsServer()
 	{
 		var received = new StringWriter();
 		using var stop = new CancellationTokenSource();
@@ -21,8 +22,8 @@ public class AnalytiksTests
 		{
 			Apps.serverAddress = configured;
 			stop.Cancel();
-			server.Wait();
 		}
+		await server;
 		string log = received.ToString();
 		Assert.Contains("POST /Solitaire/data.php\n  action=device", log.Replace("\r", ""));
 		Assert.Contains("  action=event", log);

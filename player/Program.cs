@@ -26,6 +26,7 @@ public static class Program
 	public static void Start(int? seed = null)
 	{
 		if (seed != null) UnityEngine.Random.InitState(seed.Value);
+		ids.Clear();
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.LoadLevel("Intro");
 		Run(1);
@@ -41,11 +42,11 @@ public static class Program
 
 	static void Run(float seconds) { for (int i = 0; i < seconds * 60; i++) Frame(); }
 
-	/// <summary>Lets the moves play out: a second, then until no card animates (ten seconds at most).</summary>
+	/// <summary>Lets the moves play out: a second, then until no card has animated for half a second (20 s at most).</summary>
 	static void Settle()
 	{
 		Run(1.2f);
-		for (int i = 0; i < 600 && GameController.animating; i++) Frame();
+		for (int i = 0, quiet = 0; i < 1200 && quiet < 30; i++, quiet = GameController.animating ? 0 : quiet + 1) Frame();
 	}
 
 	/// <summary>Runs one typed command; false after quit.</summary>

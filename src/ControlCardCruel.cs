@@ -159,6 +159,76 @@ public class ControlCardCruel : MonoBehaviour
 	}
 
 	/// <summary>
+	/// While a card is held, every card and base tests whether it can take it; the last one in update
+	/// order that passes becomes the place and is tinted. A pile top takes the card one rank lower of
+	/// its suit within 2 units; a foundation (its base or its top card) takes the next rank of its
+	/// suit, carrying nothing, within placerange (200 after a double click).
+	/// </summary>
+	public virtual void Update ()
+	{
+		float movedist = 0f;
+		bool single = false;
+		int noalpha = GUISettingss.selectionSet + 1;
+		if (!GameController.animating)
+		{
+			if (ControlCardCruel.thenumber != 0)
+			{
+				movedist = (ControlCardCruel.thecard.position - this.transform.position).magnitude;
+				single = ControlCardCruel.thecard.childCount == 0;
+			}
+			// A card taken from a foundation (thebasegrabed) does not go back to a pile.
+			bool onpile = ControlCardCruel.thenumber != 0 && this.thelast && !this.thebase && this.transform.childCount == 0 && !ControlCardCruel.thebasegrabed && ControlCardCruel.thesuite == this.mysuite && ControlCardCruel.thenumber == this.mynumber - 1 && !(movedist >= 2f);
+			bool onfoundation = ControlCardCruel.thenumber != 0 && this.thebase && single && ControlCardCruel.thesuite == this.mysuite && ControlCardCruel.thenumber == this.mynumber + 1 && !(movedist >= ControlCardCruel.placerange);
+			if (onpile || onfoundation)
+			{
+				// Sets 3 and 5 take the bump map off while tinted, so the tint shows.
+				if (noalpha == 3 || noalpha == 5)
+				{
+					if (this.GetComponent<Renderer>().material.GetTexture("_BumpMap"))
+					{
+						this.temptext = (Texture2D)this.GetComponent<Renderer>().material.GetTexture("_BumpMap");
+					}
+					this.GetComponent<Renderer>().material.SetTexture("_BumpMap", null);
+				}
+				this.GetComponent<Renderer>().materials[0].color = this.gris;
+				this.GetComponent<Renderer>().materials[1].color = this.gris;
+				ControlCardCruel.placeable = true;
+				ControlCardCruel.theplace = this.transform;
+				// OnMouseUp adds placeoffset to x: a pile card lands beside the one it covers, a
+				// foundation card on it, and mainbaseplace makes it a foundation card.
+				ControlCardCruel.placeoffset = onpile ? 0.4f : 0f;
+				ControlCardCruel.mainbaseplace = onfoundation;
+			}
+			else
+			{
+				this.GetComponent<Renderer>().materials[0].color = Color.white;
+				this.GetComponent<Renderer>().materials[1].color = Color.white;
+				if ((noalpha == 3 || noalpha == 5) && Application.loadedLevelName == "Game")
+				{
+					this.GetComponent<Renderer>().material.SetTexture("_BumpMap", this.temptext);
+					this.GetComponent<Renderer>().material.color = (noalpha == 3) ? new Color(0.672f, 0.672f, 0.672f, 1f) : new Color(0.709f, 0.709f, 0.709f, 1f);
+				}
+			}
+			// A playing card is the last of its pile exactly while nothing covers it (a redeal leaves
+			// old pile tops inside the new piles). bypasslast holds this off between the two frames of
+			// an undo.
+			if (this.playing && !this.bypasslast)
+			{
+				this.thelast = this.transform.childCount == 0;
+			}
+			// The same keys and conditions as CreateCardsCruel's undo, in the same frame, so the cards
+			// and the deal bookkeeping go back together.
+			if (!CreateCardsCruel.finished && Application.loadedLevelName == "Game" && !ControlCardCruel.grabbing && !CreateCardsCruel.dealing)
+			{
+				if (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl"))))
+				{
+					this.StartCoroutine(this.UndoMove());
+				}
+			}
+		}
+	}
+
+	/// <summary>
 	/// Undo restores the card in two frames: first it detaches and moves to the saved pose, then, a
 	/// frame later, it re-parents and restores its flags, so children and parents are not dragged
 	/// along while the card is moved.
@@ -281,7 +351,7 @@ public class ControlCardCruel : MonoBehaviour
 			}
 		}
 		// A second press within 0.5 seconds of the last release counts as a double-click and
-		// widens placerange from 2 to 200, so any legal pile can accept the card.
+		// widens placerange from 2 to 200, so the card's foundation can accept it from anywhere.
 		if (!(UnityEngine.Time.time >= this.clickTime + this.doubleclickTime) && !this.doubleclicked)
 		{
 			this.doubleclicked = true;
@@ -606,12 +676,15 @@ public class ControlCardCruel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only runs when no card is held, with thenumber 0; it simulates a double-click so the card
-	/// goes to any legal pile within range 200.
+	/// Only runs when no card is held, with thenumber 0, and no deal is running; it simulates a
+	/// double-click so the card goes to its foundation within range 200.
 	/// </summary>
 	public virtual IEnumerator TryAutoPlay ()
 	{
-		if (ControlCardCruel.thenumber == 0)
+		// A redeal asks for Auto Play before its deal ends; a card taken up between two of the
+		// deal's moves would be released while the next one runs, which OnMouseUp ignores, and
+		// stay held.
+		if (ControlCardCruel.thenumber == 0 && !CreateCardsCruel.dealing)
 		{
 			this.OnMouseDown();
 			this.doubleclicked = true;

@@ -127,7 +127,7 @@ public void  Update (){
 		// for selection sets 3 and 5.
 		int thechosenset = GUISettingss.selectionSet + 1;
 	
-		if(thelast && !thebase && !helper)
+		if(thelast && !thebase && !helper && !flipable)
 			if(thenumber != 0 && thenumber == mynumber-1 && thecolor != mycolor && !(thedistance >= 2) && transform.childCount==0){
 			if(thechosenset == 3 || thechosenset == 5){
 				if(GetComponent<Renderer>().material.GetTexture("_BumpMap"))

@@ -123,7 +123,7 @@ public class ControlCardSpider : MonoBehaviour {
 			}
 			
 			//if is last of a playing pile 
-			if(thelast==true && thebase==false && helper==false){
+			if(thelast==true && thebase==false && helper==false && flipable==false){
 
 				// Highlight this pile top only when the held card is exactly one rank below it,
 				// its pivot is within 2 units, and nothing is already stacked on this card.

@@ -114,8 +114,9 @@ public partial class CreateCardsCanfield : MonoBehaviour
 	public void OnApplicationQuit()
 	{
 		// Saving mid-drag or mid-animation would record cards in transit, so the save on quit is
-		// skipped then.
-		if (!ControlCardCanfield.grabbing && !GameController.animating)
+		// skipped then; so it is once a new game is due, so a game cleared at the end of the free
+		// moves stays cleared.
+		if (!ControlCardCanfield.grabbing && !GameController.animating && !GUISettingss.startNewGame)
 		{
 			this.SaveGame();
 			PlayerPrefs.Save();
@@ -695,13 +696,13 @@ public partial class CreateCardsCanfield : MonoBehaviour
 	/// </summary>
 	public void AutoPlay()
 	{
-		// The next rank is the child count plus firstnumber minus 1. An empty base (count 1) asks
-		// for firstnumber. With firstnumber 5 and three cards already placed (count 4), it asks
-		// for 8.
-		int next1 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 1;
-		int next2 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 1;
-		int next3 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 1;
-		int next4 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 1;
+		// The next rank is the child count plus firstnumber minus 1, wrapping from the King to the
+		// Ace. An empty base (count 1) asks for firstnumber. With firstnumber 5 and three cards
+		// already placed (count 4), it asks for 8; with firstnumber 12, count 3 asks for 1.
+		int next1 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next2 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next3 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next4 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
 		for (int i = 0; i < 52; i++)
 		{
 			ControlCardCanfield controlCardCanfield = (ControlCardCanfield)(object)CreateCardsCanfield.CardsArray[i].card.GetComponent(typeof(ControlCardCanfield));

@@ -65,7 +65,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 	
 	public virtual void OnApplicationQuit()
 	{
-		if (!dealing && !ControlCardCruel.grabbing && !GameController.animating)
+		if (!dealing && !ControlCardCruel.grabbing && !GameController.animating && !GUISettingss.startNewGame)
 		{
 			SaveGame();
 			PlayerPrefs.Save();

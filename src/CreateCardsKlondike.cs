@@ -74,8 +74,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 
 	public virtual void OnApplicationQuit() {
 		// No save is made while a card is dragged or animating, because positions would be
-		// mid-move.
-		if ((!ControlCardKlondike.grabbing && !GameController.animating)) {
+		// mid-move, nor once a new game is due (startNewGame), so a game cleared at the end of the
+		// free moves stays cleared.
+		if ((!ControlCardKlondike.grabbing && !GameController.animating && !GUISettingss.startNewGame)) {
 			SaveGame();
 			PlayerPrefs.Save();
 		}

@@ -47,21 +47,20 @@ public partial class CreateCardsKlondike {
 			else DealGame();
 		}
 		ApplyMaterials();
-		if (firstStart || GUISettingss.startNewGame) {
-			// A card's own Start empties its undo history and reads the bump map of its new material.
-			for (int x = 0; x < 52; x++) CardsArray[x].card.SendMessage("Start");
-			for (int y = 0; y < 12; y++) BasesArray[y].SendMessage("Start");
-		}
+		// A card's own Start reads the bump map of its new material and empties its undo history, so the
+		// moves recorded here go too.
+		for (int x = 0; x < 52; x++) CardsArray[x].card.SendMessage("Start");
+		for (int y = 0; y < 12; y++) BasesArray[y].SendMessage("Start");
+		MovesArray = new UnityScript.Lang.Array();
+		Card1Array = new UnityScript.Lang.Array();
+		Card2Array = new UnityScript.Lang.Array();
+		Card3Array = new UnityScript.Lang.Array();
 		GUISettingss.startNewGame = false;
 	}
 
 	void NewGameState() {
 		DeckArray = new UnityScript.Lang.Array();
 		HelperArray = new UnityScript.Lang.Array();
-		MovesArray = new UnityScript.Lang.Array();
-		Card1Array = new UnityScript.Lang.Array();
-		Card2Array = new UnityScript.Lang.Array();
-		Card3Array = new UnityScript.Lang.Array();
 		card1 = null;
 		card2 = null;
 		card3 = null;

@@ -47,7 +47,7 @@ public partial class CreateCardsSpider : MonoBehaviour {
 		}
 
 	public virtual void  OnApplicationQuit (){
-		if( !ControlCardSpider.grabbing && !GameController.animating  ) {
+		if( !ControlCardSpider.grabbing && !GameController.animating && !GUISettingss.startNewGame ) {
 		SaveGame ();
 		PlayerPrefs.Save ();
 		}

@@ -52,7 +52,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 	public bool loaded;
 	public virtual void OnApplicationQuit()
 	{
-		if (!(ControlCardTripeak.grabbing) && !(GameController.animating))
+		if (!(ControlCardTripeak.grabbing) && !(GameController.animating) && !GUISettingss.startNewGame)
 		{
 			SaveGame();
 			PlayerPrefs.Save();

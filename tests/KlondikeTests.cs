@@ -61,8 +61,10 @@ public class KlondikeTests
 		Harness.Launch(seed: 3);
 		ControlCardKlondike six = Card(6, 1), three = Card(3, 4);
 		Transform from = six.transform.parent;
+		Vector3 at = six.transform.position;
 		Harness.Do("drag " + Harness.Id(six) + " " + Harness.Id(three));
 		Assert.Same(from, six.transform.parent);
+		Assert.True((at - six.transform.position).magnitude < 0.01f);
 		Assert.Equal(0, CreateCardsKlondike.MovesArray.length);
 	}
 
@@ -168,5 +170,8 @@ public class KlondikeTests
 		for (int i = 0; i < 20; i++) Harness.Do("drag " + six + " " + seven, "key u");
 		Assert.Equal("About", Application.loadedLevelName);
 		Assert.Equal("", PlayerPrefs.GetString("SavedGame"));
+		Harness.Do("quit");
+		Harness.Relaunch(seed: 3);
+		Assert.NotSame(Card(7, 2).transform, Card(6, 1).transform.parent);
 	}
 }

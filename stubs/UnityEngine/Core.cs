@@ -166,7 +166,7 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
-		public Quaternion localRotation { get => localRot; set => localRot = value; }
+		public Quaternion localRotation { get => localRot; set => localRot = Quaternion.Normalize(value); }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
 		public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
 
@@ -178,7 +178,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get => parentT == null ? localRot : parentT.rotation * localRot;
-			set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
@@ -211,8 +211,8 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
-		public void Rotate(Vector3 axis, float angle) => localRot = localRot * Quaternion.AngleAxis(angle, axis);
-		public void Rotate(float x, float y, float z) => localRot = localRot * Quaternion.Euler(x, y, z);
+		public void Rotate(Vector3 axis, float angle) => localRotation = localRot * Quaternion.AngleAxis(angle, axis);
+		public void Rotate(float x, float y, float z) => localRotation = localRot * Quaternion.Euler(x, y, z);
 	}
 }
 

@@ -1,7 +1,8 @@
 // Stand-in of the engine's player loop (Unity itself is not on this machine). The start program and the
 // tests drive it: they build scenes in code (SceneBuilder), run frames, and feed keys, the mouse and GUI clicks.
 // Destroying an object (a scene unload, quitting) calls its OnDestroy.
-// Per frame: Awake/Start of new behaviours, the physics step (a body let go of lands: OnCollisionEnter),
+// Per frame: Awake/Start of new behaviours, the physics step (a body let go of settles on what it lies on and
+// gets OnCollisionEnter),
 // mouse messages, Update, coroutines, LateUpdate, OnGUI, then destruction and a requested scene load.
 using System;
 using System.Collections;
@@ -320,7 +321,11 @@ namespace StandIn
 				if (rb == null || !rb.landing || !g.activeInHierarchy) continue;
 				rb.landing = false;
 				if (rb.isKinematic) continue;
-				var hit = new Collision { rigidbody = g.transform.parent?.GetComponent<Rigidbody>() };
+				// Gravity, roughly: a body let go of above the object it lies on settles just above it.
+				Transform under = g.transform.parent;
+				if (rb.useGravity && under != null && under.GetComponent<BoxCollider>() != null && g.transform.position.y > under.position.y + 0.05f)
+					g.transform.position = new Vector3(g.transform.position.x, under.position.y + 0.05f, g.transform.position.z);
+				var hit = new Collision { rigidbody = under?.GetComponent<Rigidbody>() };
 				CallAll(g, "OnCollisionEnter", hit);
 			}
 		}

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,5 +23,21 @@ public class StartupTests
 		Assert.False(GUIAbout.unlocked);
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.Contains("[scene] Game", Harness.Output.ToString());
+	}
+}
+
+public class SwitchTests
+{
+	[Fact]
+	public void ChoosingAnotherGameShowsItsTableAndNoCardOfTheOld()
+	{
+		Harness.Launch();
+		Harness.Do("scene Settings");
+		string freecell = StandIn.Engine.Controls.First(c => c.Text == "Freecell").Index.ToString();
+		Harness.Do("gui " + freecell, "scene Game");
+		string screen = Harness.Screen();
+		Assert.DoesNotContain("Klondike", screen);
+		Assert.Equal(52, screen.Split('\n').Count(l => l.Contains(" Card Freecell(Clone) ")));
+		Assert.Equal(52, CreateCardsFreecell.CardsArray.Count);
 	}
 }

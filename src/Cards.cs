@@ -43,4 +43,28 @@ public class CardClass {
 	public int color;
 	public GameObject card;
 	public Transform trans;
+
+	/// <summary>0 to count - 1 in a random order (Fisher-Yates on UnityEngine.Random, so a seed repeats a deal).</summary>
+	public static int[] Shuffled(int count) {
+		int[] order = new int[count];
+		for (int x = 0; x < count; x++) order[x] = x;
+		for (int x = count - 1; x > 0; x--) {
+			int r = Random.Range(0, x + 1);
+			int t = order[x];
+			order[x] = order[r];
+			order[r] = t;
+		}
+		return order;
+	}
+
+	/// <summary>A new game takes the card back from the win scatter, which freed it to physics.</summary>
+	public void TakeBack() {
+		Rigidbody body = card.GetComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = true;
+		body.freezeRotation = false;
+		body.constraints = RigidbodyConstraints.None;
+		body.velocity = Vector3.zero;
+		body.angularVelocity = Vector3.zero;
+	}
 }

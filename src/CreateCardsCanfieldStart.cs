@@ -61,11 +61,7 @@ public partial class CreateCardsCanfield
 			// A won game's cards were let go of by the win; they lie still again.
 			for (int k = 0; k < 52; k++)
 			{
-				Rigidbody body = CreateCardsCanfield.CardsArray[k].card.GetComponent<Rigidbody>();
-				body.isKinematic = true;
-				body.useGravity = true;
-				body.freezeRotation = false;
-				body.constraints = RigidbodyConstraints.None;
+				CreateCardsCanfield.CardsArray[k].TakeBack();
 			}
 			if (first && GUISettingss.savedGame.EndsWith(GUISettingss.GameLevel[4]))
 			{
@@ -108,20 +104,12 @@ public partial class CreateCardsCanfield
 	/// </summary>
 	private void DealGame()
 	{
-		int[] order = new int[52];
+		int[] order = CardClass.Shuffled(52);
 		for (int i = 0; i < 52; i++)
 		{
-			order[i] = i;
 			CreateCardsCanfield.CardsArray[i].number = i % 13 + 1;
 			CreateCardsCanfield.CardsArray[i].suite = i / 13 + 1;
 			CreateCardsCanfield.CardsArray[i].color = 2 - CreateCardsCanfield.CardsArray[i].suite % 2;
-		}
-		for (int j = 51; j > 0; j--)
-		{
-			int k = UnityEngine.Random.Range(0, j + 1);
-			int swap = order[j];
-			order[j] = order[k];
-			order[k] = swap;
 		}
 		Vector3 faceup = new Vector3(270f, 180f, 0f);
 		float left = 20.45f - 3 * CreateCardsCanfield.spacing;

@@ -96,13 +96,7 @@ public partial class CreateCardsCruel {
 		{
 			CardsArray[i].card.transform.parent = transform;
 			CardsArray[i].card.layer = 9;
-			Rigidbody body = CardsArray[i].card.GetComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = true;
-			body.freezeRotation = false;
-			body.constraints = RigidbodyConstraints.None;
-			body.velocity = Vector3.zero;
-			body.angularVelocity = Vector3.zero;
+			CardsArray[i].TakeBack();
 		}
 		DeckArray = new UnityScript.Lang.Array();
 		HelperArray = new UnityScript.Lang.Array();

@@ -83,11 +83,7 @@ public partial class CreateCardsFreecell
         saveGame= false;
         for (int k= 0; k < 52; k++)
         {
-            Rigidbody body= CardsArray[k].card.GetComponent<Rigidbody>();
-            body.isKinematic= true;
-            body.useGravity= true;
-            body.freezeRotation= false;
-            body.constraints= RigidbodyConstraints.None;
+            CardsArray[k].TakeBack();
             CardsArray[k].trans.parent = this.transform;
         }
         StopCards();
@@ -97,18 +93,7 @@ public partial class CreateCardsFreecell
     private void DealCards ()
     {
         NewGame();
-        int[] order= new int[52];
-        for (int i= 0; i < 52; i++)
-        {
-            order[i] = i;
-        }
-        for (int j= 51; j > 0; j--)
-        {
-            int r= UnityEngine.Random.Range(0, j + 1);
-            int temp= order[j];
-            order[j] = order[r];
-            order[r] = temp;
-        }
+        int[] order= CardClass.Shuffled(52);
         for (int k= 0; k < 52; k++)
         {
             Transform card= CardsArray[order[k]].trans;

@@ -74,13 +74,7 @@ public partial class CreateCardsKlondike {
 		GameController.animating = false;
 		// The win scatter frees the cards to physics; a new game takes them back.
 		for (int x = 0; x < 52; x++) {
-			Rigidbody body = CardsArray[x].card.GetComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = true;
-			body.freezeRotation = false;
-			body.constraints = RigidbodyConstraints.None;
-			body.velocity = Vector3.zero;
-			body.angularVelocity = Vector3.zero;
+			CardsArray[x].TakeBack();
 			CardsArray[x].trans.parent = transform;
 		}
 	}
@@ -105,14 +99,7 @@ public partial class CreateCardsKlondike {
 	/// 24 cards face down in the stock at the place DealThree deals from, the last one on top.
 	/// </summary>
 	void DealGame() {
-		int[] order = new int[52];
-		for (int x = 0; x < 52; x++) order[x] = x;
-		for (int x = 51; x > 0; x--) {
-			int r = UnityEngine.Random.Range(0, x + 1);
-			int t = order[x];
-			order[x] = order[r];
-			order[r] = t;
-		}
+		int[] order = CardClass.Shuffled(52);
 		int next = 0;
 		for (int col = 0; col < 7; col++) {
 			Transform below = BasesArray[4 + col].transform;

@@ -127,11 +127,7 @@ public partial class CreateCardsSpider {
 		thecard.card.SendMessage ("MakeHelper", help);
 		thecard.card.layer = layer;
 		//undo what a won game's scatter did
-		Rigidbody body = thecard.card.GetComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = true;
-		body.freezeRotation = false;
-		body.constraints = RigidbodyConstraints.None;
+		thecard.TakeBack();
 		thecard.trans.parent = transform;
 		thecard.trans.position = pos;
 		thecard.trans.eulerAngles = angles;

@@ -79,13 +79,7 @@ public partial class CreateCardsTripeak
 		// The win scatter frees the cards to physics; a new game takes them back, off the old waste chain.
 		for (int i = 0; i < 52; i++)
 		{
-			Rigidbody body = CardsArray[i].card.GetComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = true;
-			body.freezeRotation = false;
-			body.constraints = RigidbodyConstraints.None;
-			body.velocity = Vector3.zero;
-			body.angularVelocity = Vector3.zero;
+			CardsArray[i].TakeBack();
 			CardsArray[i].trans.parent = transform;
 			CardsArray[i].card.SendMessage("AssignLeft", null);
 			CardsArray[i].card.SendMessage("AssignRight", null);
@@ -114,18 +108,7 @@ public partial class CreateCardsTripeak
 	/// </summary>
 	private void DealGame()
 	{
-		int[] order = new int[52];
-		for (int i = 0; i < 52; i++)
-		{
-			order[i] = i;
-		}
-		for (int i = 51; i > 0; i--)
-		{
-			int r = UnityEngine.Random.Range(0, i + 1);
-			int t = order[i];
-			order[i] = order[r];
-			order[r] = t;
-		}
+		int[] order = CardClass.Shuffled(52);
 		float[][] rows = new float[][] {
 			new float[] {1.5f, 4.5f, 7.5f},
 			new float[] {1, 2, 4, 5, 7, 8},

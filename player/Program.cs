@@ -130,7 +130,7 @@ public static class Program
 	static void Screen()
 	{
 		var o = Engine.Out;
-		o.WriteLine("scene " + Engine.LevelName);
+		o.WriteLine("scene " + Engine.LevelName + (GameOver.showGameOver ? ", game over" : ""));
 		Camera cam = Camera.main;
 		if (Engine.LastSound != null) o.WriteLine("last sound " + Engine.LastSound.clip?.name + " volume " + Engine.LastSound.volume.ToString("0.00", CultureInfo.InvariantCulture));
 		foreach (GameObject g in Engine.Live().Where(g => g.activeInHierarchy && Script(g) == null && g.GetComponent<MonoBehaviour>() is not ControlCardKlondike))

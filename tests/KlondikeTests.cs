@@ -158,7 +158,7 @@ public class KlondikeTests
 		Harness.Do("drag " + Harness.Id(king) + " " + Harness.Id(CreateCardsKlondike.BasesArray[9]));
 		Assert.Same(CreateCardsKlondike.BasesArray[9].transform, king.transform.parent);
 		for (int s = 1; s <= 4; s++) Harness.Do("dclick " + Harness.Id(Card(13, s)));
-		Assert.True(CreateCardsKlondike.finished && GameOver.showGameOver);
+		Assert.StartsWith("scene Game, game over", Harness.Screen());
 		Assert.Equal("", PlayerPrefs.GetString("SavedGame"));
 	}
 

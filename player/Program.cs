@@ -122,8 +122,11 @@ public static class Program
 		return id;
 	}
 
-	public static GameObject Find(string id) =>
-		Pieces().Select(Id).Count() < 0 ? null : ids.FirstOrDefault(p => p.Value == int.Parse(id) && p.Key).Key ?? throw new KeyNotFoundException("no object #" + id);
+	public static GameObject Find(string id)
+	{
+		Pieces().ForEach(g => Id(g));
+		return ids.FirstOrDefault(p => p.Value == int.Parse(id) && p.Key).Key ?? throw new KeyNotFoundException("no object #" + id);
+	}
 
 	static int Field(MonoBehaviour s, string name) => (int)s.GetType().GetField(name).GetValue(s);
 

@@ -80,7 +80,6 @@ namespace UnityEngine
 		public float volume = 1;
 		[NonSerialized] float startedAt = float.NaN;
 		public void Play() { startedAt = Time.time; Engine.Played(this); }
-		public void Stop() { startedAt = float.NaN; }
 		/// <summary>True while the clip's length (at this pitch) has not passed since Play.</summary>
 		public bool isPlaying => clip != null && !float.IsNaN(startedAt) && Time.time < startedAt + clip.length / Math.Abs(pitch == 0 ? 1 : pitch);
 	}

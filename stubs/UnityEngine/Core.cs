@@ -14,7 +14,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool destroyed;
 		public string name;
 
-		internal bool IsNull => destroyed;
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
 		public static implicit operator bool(Object o) => !Dead(o);
 		public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
@@ -27,13 +26,6 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object o) => Engine.KeepOnLoad(o);
 		public static Object Instantiate(Object original) => Engine.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Engine.Clone(original);
-			Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-			t.position = position; t.rotation = rotation;
-			return o;
-		}
 	}
 
 	public sealed class GameObject : Object

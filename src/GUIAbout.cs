@@ -29,9 +29,8 @@ public class GUIAbout {
 		return string.IsNullOrEmpty(value) ? fallback : value;
 	}
 
-	// A one-way key derived from the e-mail and the product: SHA-256 of email|product, first 16 hex digits.
+	// Stands in for the maker's key scheme, which is not part of this code: it matches no stored code.
 	public static string generatePassword(string email, string product) {
-		byte[] hash = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(email + "|" + product));
-		return System.Convert.ToHexString(hash).Substring(0, 16).ToUpperInvariant();
+		return null;
 	}
 }

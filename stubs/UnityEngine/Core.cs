@@ -189,6 +189,8 @@ namespace UnityEngine
 			{
 				if (ReferenceEquals(value, null) || value.destroyed) value = null;
 				if (ReferenceEquals(parentT, value)) return;
+				for (Transform t = value; t != null; t = t.parentT)
+					if (t == this) { Debug.Log("Setting the parent of " + go.name + " to itself or its child: the parent is kept."); return; }
 				Vector3 p = position, s = lossyScale; Quaternion r = rotation;
 				parentT?.children.Remove(this);
 				parentT = value;

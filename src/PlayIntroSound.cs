@@ -35,6 +35,8 @@ public class PlayIntroSound  : MonoBehaviour
 	{
         if ((int)appStore > 0 && (int)appStore < 6) GUIAbout.unibill = true; else GUIAbout.unibill = false;
         GUIAbout.appStore = appStore;
+        // Saves join numbers into text and parse them back invariant, so the game runs in the invariant culture.
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 	}
 
     public void Start()

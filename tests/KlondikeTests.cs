@@ -136,8 +136,9 @@ public class KlondikeTests
 	}
 
 	[Fact]
-	public void QuitSavesAndTheNextStartRestoresTheTable()
+	public void QuitSavesAndTheNextStartRestoresTheTableOnAMachineSetToFrench()
 	{
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
 		Harness.Launch(seed: 3);
 		Harness.Do("drag " + Harness.Id(Card(6, 1)) + " " + Harness.Id(Card(7, 2)), "click " + Harness.Id(StockTop), "quit");
 		string before = GUISettingss.savedGame;

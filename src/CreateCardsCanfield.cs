@@ -114,9 +114,9 @@ public partial class CreateCardsCanfield : MonoBehaviour
 	public void OnApplicationQuit()
 	{
 		// Saving mid-drag or mid-animation would record cards in transit, so the save on quit is
-		// skipped then; so it is once a new game is due, so a game cleared at the end of the free
-		// moves stays cleared.
-		if (!ControlCardCanfield.grabbing && !GameController.animating && !GUISettingss.startNewGame)
+		// skipped then; so it is once the lock or a win has cleared the save for a new game, so a
+		// cleared game stays cleared.
+		if (!ControlCardCanfield.grabbing && !GameController.animating && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty))
 		{
 			this.SaveGame();
 			PlayerPrefs.Save();

@@ -65,7 +65,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 	
 	public virtual void OnApplicationQuit()
 	{
-		if (!dealing && !ControlCardCruel.grabbing && !GameController.animating && !GUISettingss.startNewGame)
+		if (!dealing && !ControlCardCruel.grabbing && !GameController.animating && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty))
 		{
 			SaveGame();
 			PlayerPrefs.Save();

@@ -57,7 +57,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
 
     public virtual void OnApplicationQuit ()
     {
-        if ((!ControlCardFreecell.grabbing) && !GameController.animating && !GUISettingss.startNewGame)
+        if ((!ControlCardFreecell.grabbing) && !GameController.animating && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty))
         {
             SaveGame();
             PlayerPrefs.Save();

@@ -74,9 +74,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 
 	public virtual void OnApplicationQuit() {
 		// No save is made while a card is dragged or animating, because positions would be
-		// mid-move, nor once a new game is due (startNewGame), so a game cleared at the end of the
-		// free moves stays cleared.
-		if ((!ControlCardKlondike.grabbing && !GameController.animating && !GUISettingss.startNewGame)) {
+		// mid-move, nor once the lock or a win has cleared the save for a new game (startNewGame
+		// with an empty savedGame), so a cleared game stays cleared.
+		if ((!ControlCardKlondike.grabbing && !GameController.animating && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty))) {
 			SaveGame();
 			PlayerPrefs.Save();
 		}

@@ -47,7 +47,7 @@ public partial class CreateCardsSpider : MonoBehaviour {
 		}
 
 	public virtual void  OnApplicationQuit (){
-		if( !ControlCardSpider.grabbing && !GameController.animating && !GUISettingss.startNewGame ) {
+		if( !ControlCardSpider.grabbing && !GameController.animating && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty) ) {
 		SaveGame ();
 		PlayerPrefs.Save ();
 		}

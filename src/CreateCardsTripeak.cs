@@ -52,7 +52,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 	public bool loaded;
 	public virtual void OnApplicationQuit()
 	{
-		if (!(ControlCardTripeak.grabbing) && !(GameController.animating) && !GUISettingss.startNewGame)
+		if (!(ControlCardTripeak.grabbing) && !(GameController.animating) && !(GUISettingss.startNewGame && GUISettingss.savedGame == string.Empty))
 		{
 			SaveGame();
 			PlayerPrefs.Save();

@@ -164,13 +164,13 @@ public class SpiderTests
 	}
 
 	[Fact]
-	public void QuitAndStartAgainGivesTheSameTable()
+	public void QuitAndStartAgainGivesTheSameTableAlsoFromSettingsAfterAnOptionChange()
 	{
 		Launch(seed: 5);
 		var (card, target) = LegalMove();
 		Harness.Do("drag " + Id(card) + " " + Id(target), "click " + Id(StockTop), "wait 6");
 		var before = Table();
-		Harness.Do("quit");
+		Harness.Do("scene Settings", "gui 17", "quit");
 		Harness.Relaunch(9);
 		var after = Table();
 		Assert.Equal(before.Select(t => t.Item1), after.Select(t => t.Item1));

@@ -403,8 +403,8 @@ public partial class CreateCardsCruel : MonoBehaviour {
 			{
 				if (MovesArray.length > 0)
 				{
-					object tempmove = MovesArray.Pop();
-					if (RuntimeServices.ToBool(tempmove))
+					MovesArray.Pop();
+					// A move and a redeal each pushed their own copy of the deal order; the undo takes it back.
 					{
 						int tempnum = RuntimeServices.UnboxInt32(QuantArray.Pop());
 						HelperArray.Clear();

@@ -121,6 +121,22 @@ public class CruelTests
 	}
 
 	[Fact]
+	public void UndoingAMoveAfterARedealLetsTheRedealsUndoBringBackItsOwnOrder()
+	{
+		NewGame();
+		Drag(Find(2, 3), Foundation(3));
+		object[] helper = Enumerable.Range(0, CreateCardsCruel.HelperArray.length).Select(i => CreateCardsCruel.HelperArray[i]).ToArray();
+		Harness.Do("click " + Harness.Id(Redeal), "wait 5");
+		string[] redealt = Piles();
+		var (card, onto) = (from a in Tops from b in Tops where a.suite == b.suite && a.number == b.number - 1 select (a, b)).First();
+		Drag(card, onto.card);
+		Harness.Do("key u", "key u");
+		Assert.Equal(helper, Enumerable.Range(0, CreateCardsCruel.HelperArray.length).Select(i => CreateCardsCruel.HelperArray[i]));
+		Harness.Do("click " + Harness.Id(Redeal), "wait 5");
+		Assert.Equal(redealt, Piles());
+	}
+
+	[Fact]
 	public void AutoPlaySendsTheNextCardsToTheirFoundations()
 	{
 		NewGame(() => PlayerPrefs.SetInt("AutoPlay", 1));

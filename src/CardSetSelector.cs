@@ -31,7 +31,7 @@ public class CardSetSelector : MonoBehaviour {
 			}
 			
 			cards[GUISettingss.selectionSet].SetActive(true);
-			tables[GUISettingss.selectionSet].SetActive(true);
+			if (GUISettingss.showTable) tables[GUISettingss.selectionSet].SetActive(true);
 		}
 		prevSet = GUISettingss.selectionSet;
 		

@@ -82,6 +82,8 @@ public class SettingsTests
 		Harness.Do("wait 1");
 		Assert.True(turned > 0);
 		Assert.Equal(locked, selector.transform.eulerAngles.y);
+		Harness.Do("scene Game", "scene Settings");
+		Assert.False(GameObject.Find("CardSetSelector").GetComponent<CardSetSelector>().tables[2].activeInHierarchy);
 	}
 
 	[Fact]

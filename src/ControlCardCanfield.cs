@@ -837,6 +837,8 @@ public class ControlCardCanfield : MonoBehaviour
 			doubleclicked = true;
 			placerange = 200f;
 			yield return null;
+			// The press can empty a pile, which then draws the reserve top; OnMouseUp waits for that move.
+			while (GameController.animating) yield return null;
 			StartCoroutine(OnMouseUp());
 			autoplaying = false;
 		}

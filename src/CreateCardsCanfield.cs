@@ -634,6 +634,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					// card2 is parented to card1 and card3 to card2, so the fan moves as one. Only
 					// the top card is marked as last.
 					CreateCardsCanfield.card2.card.transform.parent = CreateCardsCanfield.card1.card.transform;
+					CreateCardsCanfield.card1.card.SendMessage("MakeLast", false);
 					while (GameController.animating)
 					{
 						yield return null;
@@ -657,6 +658,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					CreateCardsCanfield.card3.card.SendMessage("MakePlaying", true);
 					CreateCardsCanfield.card3.card.SendMessage("MakeLast", true);
 					CreateCardsCanfield.card3.card.transform.parent = CreateCardsCanfield.card2.card.transform;
+					CreateCardsCanfield.card2.card.SendMessage("MakeLast", false);
 					while (GameController.animating)
 					{
 						yield return null;

@@ -109,6 +109,16 @@ public class CanfieldTests
 	}
 
 	[Fact]
+	public void AfterADealOfThreeTheCoveredCardsStay()
+	{
+		var found = new[] { Run(1, 1, 12), Run(2, 1, 13), Run(3, 1, 13), Run(4, 1, 9) };
+		Harness.Launch(4, Save(1, found, new[] { Cards((13, 1)) }, new int[0]));
+		Harness.Do($"click {Id(Card(13, 4))}", $"drag {Id(Card(12, 4))} {Id(Card(13, 1))}");
+		Assert.Equal(Card(13, 4).transform, Card(12, 4).transform.parent);
+		Assert.Equal(0, Card(13, 1).transform.childCount);
+	}
+
+	[Fact]
 	public void SingleCardDealsOneCard()
 	{
 		Harness.Launch(4, seed: 2, prefs: () => PlayerPrefs.SetInt("SingleCard", 1));
@@ -162,6 +172,15 @@ public class CanfieldTests
 		Harness.Do($"click {Id(Card(13, 4))}", "wait 5");
 		Assert.Equal(Card(13, 1).transform, Card(1, 1).transform.parent);
 		Assert.Equal(Card(1, 1).transform, Card(2, 1).transform.parent);
+	}
+
+	[Fact]
+	public void AnAutoPlayThatEmptiesAPileLeavesNoCardHeld()
+	{
+		Harness.Launch(4, seed: 20, prefs: () => PlayerPrefs.SetInt("AutoPlay", 1));
+		Harness.Do($"click {Id(((CardClass)CreateCardsCanfield.DeckArray[33]).card)}", "wait 6");
+		Assert.False(ControlCardCanfield.grabbing);
+		Assert.True(Script(4, 4).thebase);
 	}
 
 	[Fact]

@@ -93,7 +93,7 @@ public class Analytiks : MonoBehaviour {
 			IAPConfig.freestarted = true;
 		}
 		int playerGold = PlayerPrefs.GetInt("playerGold");
-		int diff = System.DateTime.Now.Subtract(Startup.dt).Seconds;
+		int diff = (int)System.DateTime.Now.Subtract(Startup.dt).TotalSeconds;
 		int totaltime = PlayerPrefs.GetInt("log_TotalMinutes") * 60 + PlayerPrefs.GetInt("log_TotalSeconds")+ diff;
 		
 		yield return new WWW("http://"+Apps.serverAddress+"/apps/"+Apps.appName+"/count.php");

@@ -273,7 +273,7 @@ public class ControlCardSpider : MonoBehaviour {
 		if(checklenght && transform.childCount>0 && thenumber==0 && GameController.animating==false && droping==false && thebase==true && mycolor==0){
 			var physics=GetComponentsInChildren<Rigidbody>();
 			for(var i=0;i<physics.Length;i++){
-				if(physics[i].isKinematic==false) physics[i].isKinematic=false;
+				if(physics[i].isKinematic==false) physics[i].isKinematic=true;
 			}
 		}
 	}

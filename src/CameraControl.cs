@@ -77,7 +77,7 @@ public class CameraControl : MonoBehaviour {
 	            distance -= 20 * Time.deltaTime;
 			}
 			
-			if (Input.GetKey("c")) StartCoroutine(AnimateCenter());
+			if (Input.GetKey("c")) { StopAllCoroutines(); StartCoroutine(AnimateCenter()); }
 			
 			distance += -(Input.GetAxis("Mouse ScrollWheel") * Time.deltaTime) * Mathf.Abs(distance);
 		}

@@ -139,6 +139,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 
 	public class YieldInstruction { }

@@ -200,7 +200,7 @@ namespace StandIn
 			o.destroyed = true;
 		}
 
-		static void StopCoroutines(MonoBehaviour mb) { foreach (Coroutine co in coroutines) if (co.owner == mb) co.done = true; }
+		internal static void StopCoroutines(MonoBehaviour mb) { foreach (Coroutine co in coroutines) if (co.owner == mb) co.done = true; }
 
 		internal static Object Clone(Object original)
 		{

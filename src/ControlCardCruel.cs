@@ -396,8 +396,8 @@ public class ControlCardCruel : MonoBehaviour
 			yield break;
 		}
 		this.clickTime = UnityEngine.Time.time;
-		// The double-click flag is cleared on release, so a third quick click does not count
-		// again.
+		// The double-click flag is cleared on release, so a further quick click counts as a
+		// double-click again, as in the other variants.
 		if (this.doubleclicked)
 			this.doubleclicked = false; 
 		if (!GameController.animating)

@@ -320,7 +320,7 @@ public class ControlCardCanfield : MonoBehaviour
 				lastreserve = null;
 			}
 			// Undo is started on every card at once; each one rolls back its own history stacks.
-			if (!CreateCardsCanfield.finished && Application.loadedLevelName == "Game" && !grabbing && !CreateCardsCanfield.dealing && (CameraControl.doubletap || Input.GetKeyUp("u") || (Input.GetKeyUp("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))))
+			if (!CreateCardsCanfield.finished && Application.loadedLevelName == "Game" && !grabbing && !CreateCardsCanfield.dealing && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))))
 			{
 				StartCoroutine(UndoMove());
 			}

@@ -290,7 +290,7 @@ public class ControlCardFreecell : MonoBehaviour
 			{
 				// Undo is triggered by a double tap, the U key, or Cmd+Z. Every card's Update sees
 				// the same input in that frame, so each card undoes its own saved state.
-				if (CameraControl.doubletap || Input.GetKeyUp("u") || (Input.GetKeyUp("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl"))))
+				if (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl"))))
 				{
 					this.StartCoroutine(this.UndoMove());
 				}

@@ -220,7 +220,7 @@ public void  Update (){
 		if(!CreateCardsKlondike.finished &&
 	    Application.loadedLevelName == "Game"  && 
 		!grabbing && !CreateCardsKlondike.dealing &&
-		(CameraControl.doubletap == true || Input.GetKeyUp("u") || (Input.GetKeyUp("z") && (Input.GetKey("left cmd") || Input.GetKey ("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl"))) )){
+		(CameraControl.doubletap == true || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && (Input.GetKey("left cmd") || Input.GetKey ("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl"))) )){
 			StartCoroutine(UndoMove());
 		}
 	}

@@ -227,7 +227,7 @@ public class ControlCardSpider : MonoBehaviour {
 			if(!CreateCardsSpider.finished && Application.loadedLevelName == "Game" && grabbing==false && CreateCardsSpider.dealing==false){
 				// Undo is accepted only in the Game scene, with no card held, no deal running and
 				// the game not finished.
-				if(CameraControl.doubletap || Input.GetKeyUp("u") || ((Input.GetKeyUp("z")) && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))) StartCoroutine(UndoMove());
+				if(CameraControl.doubletap || Input.GetKeyDown("u") || ((Input.GetKeyDown("z")) && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))) StartCoroutine(UndoMove());
 			}
 		}
 		

@@ -199,7 +199,7 @@ public class ControlCardTripeak : MonoBehaviour
 					{
 						if (!CreateCardsTripeak.dealing)
 						{
-							if (CameraControl.doubletap || Input.GetKeyUp("u") || Input.GetKeyUp("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))
+							if (CameraControl.doubletap || Input.GetKeyDown("u") || Input.GetKeyDown("z") && (Input.GetKey("left cmd") || Input.GetKey("right cmd") || Input.GetKey("left ctrl") || Input.GetKey("right ctrl")))
 							{
 								this.StartCoroutine(this.UndoMove());
 							}

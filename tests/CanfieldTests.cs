@@ -162,6 +162,9 @@ public class CanfieldTests
 		Assert.Equal(from, Card(8, 1).transform.position);
 		Assert.True(Script(8, 1).reserve);
 		Assert.Equal(0, CreateCardsCanfield.MovesArray.length);
+		// Ctrl+Z with Control let go before Z moves the card back too.
+		Harness.Do($"drag {Id(Card(8, 1))} {Id(Card(9, 2))}", "key z+left_ctrl");
+		Assert.Equal(Card(13, 3).transform, Card(8, 1).transform.parent);
 	}
 
 	[Fact]

@@ -89,7 +89,8 @@ public class KlondikeTests
 		Harness.Do("drag " + Harness.Id(six) + " " + Harness.Id(Card(7, 2)), "key left_ctrl+z");
 		Assert.Same(from, six.transform.parent);
 		GameObject top = StockTop;
-		Harness.Do("click " + Harness.Id(top), "key left_ctrl+z");
+		// Control let go before Z.
+		Harness.Do("click " + Harness.Id(top), "key z+left_ctrl");
 		Assert.Equal(24, CreateCardsKlondike.DeckArray.length);
 		Assert.Same(top, StockTop);
 		Assert.False(FaceUp(top.transform));

@@ -148,7 +148,8 @@ public class SpiderTests
 		Harness.Do("drag " + Id(card) + " " + Id(target), "click " + Id(StockTop), "wait 6", "key u");
 		Assert.Equal(50, Stock);
 		Assert.All(Cards.Where(c => !Script(c).playing), c => Assert.False(Up(c)));
-		Harness.Do("key left_ctrl+z");
+		// Control let go before Z.
+		Harness.Do("key z+left_ctrl");
 		Assert.Same(from, card.trans.parent);
 		Assert.Equal(0, CreateCardsSpider.MovesArray.length);
 	}

@@ -167,6 +167,10 @@ public class TripeakTests
 		Assert.Same(ace, WasteTop);
 		Assert.False(two.thebase);
 		Assert.Equal(from, two.transform.position);
+		// Ctrl+Z with Control let go before Z undoes a deal too.
+		Harness.Do("click " + Harness.Id(top), "wait 1", "key z+left_ctrl");
+		Assert.Same(top, StockTop);
+		Assert.False(FaceUp(top.transform));
 	}
 
 	[Fact]

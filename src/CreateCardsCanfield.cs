@@ -226,6 +226,11 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				}
 			}
 		}
+		// The covered waste follows, in its order, as "H" entries.
+		for (int h = 0; h < CreateCardsCanfield.HelperArray.length; h++)
+		{
+			GUISettingss.savedGame = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUISettingss.savedGame, "H" + CreateCardsCanfield.CardsArray.IndexOf((CardClass)CreateCardsCanfield.HelperArray[h]) + "|");
+		}
 		GUISettingss.savedGame = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUISettingss.savedGame, "Canfield");
 		PlayerPrefs.SetString("SavedGame", GUISettingss.savedGame);
 	}

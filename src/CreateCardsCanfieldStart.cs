@@ -141,8 +141,8 @@ public partial class CreateCardsCanfield
 	}
 
 	/// <summary>
-	/// Rebuilds the table from the string SaveGame writes. The order of HelperArray is not saved, so
-	/// the covered waste cards come back in CardsArray order.
+	/// Rebuilds the table from the string SaveGame writes; the covered waste (HelperArray) follows the stock
+	/// as "H" entries.
 	/// </summary>
 	private void RestoreGame(string save)
 	{
@@ -176,11 +176,17 @@ public partial class CreateCardsCanfield
 		bool[] stocked = new bool[52];
 		for (int d = 56; d < parts.Length - 1; d++)
 		{
+			if (parts[d].StartsWith("H"))
+			{
+				CreateCardsCanfield.HelperArray.Push(CreateCardsCanfield.CardsArray[int.Parse(parts[d].Substring(1))]);
+				continue;
+			}
 			CreateCardsCanfield.DeckArray.Push(CreateCardsCanfield.CardsArray[int.Parse(parts[d])]);
 			stocked[int.Parse(parts[d])] = true;
 		}
-		// The covered waste: helper cards on layer 11 that are neither shown nor in the stock.
-		for (int h = 0; h < 52; h++)
+		// A save written before the covered waste was saved: helper cards on layer 11 that are neither shown nor in
+		// the stock, in CardsArray order.
+		if (CreateCardsCanfield.HelperArray.length == 0) for (int h = 0; h < 52; h++)
 		{
 			CardClass cardClass = CreateCardsCanfield.CardsArray[h];
 			if (parts[h].Split(',')[7] == "T" && cardClass.card.layer == 11 && !stocked[h] && cardClass != CreateCardsCanfield.card1 && cardClass != CreateCardsCanfield.card2 && cardClass != CreateCardsCanfield.card3)

@@ -162,6 +162,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					}
 				}
 			}
+			for (x = 0;x < HelperArray.length; x++) GUISettingss.savedGame = GUISettingss.savedGame + "H" + CardsArray.IndexOf((CardClass)HelperArray[x]) + "|";
 			GUISettingss.savedGame = GUISettingss.savedGame + "Klondike";
 			PlayerPrefs.SetString("SavedGame", GUISettingss.savedGame);
 		}

@@ -127,8 +127,7 @@ public partial class CreateCardsKlondike {
 
 	/// <summary>
 	/// Rebuilds the table from the format SaveGame writes. Cards saved mid-grab (layer 10, lifted) are put back
-	/// down. HelperArray is not saved: it is the covered waste, the helper cards on layer 11 that are neither a
-	/// face-up waste card nor in the stock.
+	/// down. HelperArray, the covered waste, follows the stock as "H" entries, in its order.
 	/// </summary>
 	void RestoreGame(string saved) {
 		string[] parts = saved.Split('|');
@@ -164,10 +163,12 @@ public partial class CreateCardsKlondike {
 		card3 = w3 < 0 ? null : CardsArray[w3];
 		bool[] indeck = new bool[52];
 		for (int x = 55; x < parts.Length - 1; x++) {
+			if (parts[x].StartsWith("H")) { HelperArray.Push(CardsArray[int.Parse(parts[x].Substring(1))]); continue; }
 			DeckArray.Push(CardsArray[int.Parse(parts[x])]);
 			indeck[int.Parse(parts[x])] = true;
 		}
-		for (int x = 0; x < 52; x++) {
+		// A save written before the covered waste was saved ("H" entries) brings it back in CardsArray order.
+		if (HelperArray.length == 0) for (int x = 0; x < 52; x++) {
 			CardClass c = CardsArray[x];
 			if (ParseBool(records[x][7]) && c.card.layer == 11 && !indeck[x] && c != card1 && c != card2 && c != card3) HelperArray.Push(c);
 		}

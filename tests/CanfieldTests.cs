@@ -45,6 +45,8 @@ public class CanfieldTests
 
 	static int[] Run(int s, int from, int to) => Enumerable.Range(from, to - from + 1).Select(n => C(n, s)).ToArray();
 	static int[] Cards(params (int n, int s)[] cards) => cards.Select(c => C(c.n, c.s)).ToArray();
+	static string Covered() => string.Join(",", Enumerable.Range(0, CreateCardsCanfield.HelperArray.length)
+		.Select(i => CreateCardsCanfield.CardsArray.IndexOf((CardClass)CreateCardsCanfield.HelperArray[i])));
 	static string CurrentSave()
 	{
 		GameObject.Find("Canfield(Clone)").GetComponent<CreateCardsCanfield>().SaveGame();
@@ -191,7 +193,10 @@ public class CanfieldTests
 	{
 		Harness.Launch(4, seed: 11);
 		Harness.Do($"click {Id(((CardClass)CreateCardsCanfield.DeckArray[33]).card)}");
-		Harness.Do($"click {Id(((CardClass)CreateCardsCanfield.DeckArray[30]).card)}", "quit");
+		Harness.Do($"click {Id(((CardClass)CreateCardsCanfield.DeckArray[30]).card)}", "wait 1");
+		Harness.Do($"click {Id(((CardClass)CreateCardsCanfield.DeckArray[27]).card)}", "wait 1");
+		string waste = Covered();
+		Harness.Do("quit");
 		string saved = PlayerPrefs.GetString("SavedGame", "");
 		Assert.EndsWith("|Canfield", saved);
 		Harness.Relaunch(99);
@@ -204,8 +209,9 @@ public class CanfieldTests
 			else
 				Assert.Equal(a[i], b[i]);
 		Assert.Equal(11, CreateCardsCanfield.card3.card.layer);
-		Assert.Equal(28, CreateCardsCanfield.DeckArray.length);
-		Assert.Equal(3, CreateCardsCanfield.HelperArray.length);
+		Assert.Equal(25, CreateCardsCanfield.DeckArray.length);
+		// The covered waste comes back in its order, so the recycled stock deals as it would have.
+		Assert.Equal(waste, Covered());
 	}
 
 	[Fact]

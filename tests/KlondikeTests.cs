@@ -8,6 +8,8 @@ public class KlondikeTests
 		CreateCardsKlondike.CardsArray.First(c => c.number == number && c.suite == suite).card.GetComponent<ControlCardKlondike>();
 	static ControlCardKlondike Script(GameObject g) => g.GetComponent<ControlCardKlondike>();
 	static bool FaceUp(Component c) => (c.transform.rotation * Vector3.forward).y > 0;
+	static string Covered() => string.Join(",", Enumerable.Range(0, CreateCardsKlondike.HelperArray.length)
+		.Select(i => (CardClass)CreateCardsKlondike.HelperArray[i]).Select(c => c.number + "/" + c.suite));
 	static GameObject StockTop => ((CardClass)CreateCardsKlondike.DeckArray[CreateCardsKlondike.DeckArray.length - 1]).card;
 
 	/// <summary>
@@ -141,12 +143,17 @@ public class KlondikeTests
 	{
 		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
 		Harness.Launch(seed: 3);
-		Harness.Do("drag " + Harness.Id(Card(6, 1)) + " " + Harness.Id(Card(7, 2)), "click " + Harness.Id(StockTop), "quit");
+		Harness.Do("drag " + Harness.Id(Card(6, 1)) + " " + Harness.Id(Card(7, 2)));
+		for (int i = 0; i < 3; i++) Harness.Do("click " + Harness.Id(StockTop), "wait 1");
+		string waste = Covered();
+		Harness.Do("quit");
 		string before = GUISettingss.savedGame;
 		Harness.Relaunch(seed: 9);
 		Assert.Same(Card(7, 2).transform, Card(6, 1).transform.parent);
-		Assert.Equal(21, CreateCardsKlondike.DeckArray.length);
+		Assert.Equal(15, CreateCardsKlondike.DeckArray.length);
 		Assert.NotNull(CreateCardsKlondike.card3);
+		// The covered waste comes back in its order, so the recycled stock deals as it would have.
+		Assert.Equal(waste, Covered());
 		CreateCardsKlondike.saveGame = true;
 		Harness.Do("frames 1");
 		Assert.Equal(before, GUISettingss.savedGame);

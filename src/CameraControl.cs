@@ -16,7 +16,7 @@ public class CameraControl : MonoBehaviour {
 	public static float y = 0.0f;
 	float prevx;
 	float prevy;
-	object prevd;
+	float prevd;
 	float prevdistance;
 	bool cardgrabbed;
 	[System.NonSerialized]

@@ -290,12 +290,11 @@ public class ControlCardCruel : MonoBehaviour
 			{
 				// Every one of the 52 cards saves its state before a move, so an undo can restore
 				// the whole table, not just the dragged card.
-				int num = 0;
-				int num2 = 52;
-				while (num < num2)
+				int cardIndex = 0;
+				while (cardIndex < 52)
 				{
-					CreateCardsCruel.CardsArray[num].card.SendMessage("SavePosition");
-					num++;
+					CreateCardsCruel.CardsArray[cardIndex].card.SendMessage("SavePosition");
+					cardIndex++;
 				}
 				CreateCardsCruel.saveGame = true;
 				CreateCardsCruel.MovesArray.Push(false);
@@ -303,12 +302,12 @@ public class ControlCardCruel : MonoBehaviour
 				// cancelled drop or an undo can pop exactly that many from HelpingArray.
 				CreateCardsCruel.QuantArray.Push(CreateCardsCruel.HelperArray.length);
 				int length = CreateCardsCruel.HelperArray.length;
-				int num3 = 0;
-				while (num3 < length)
+				int helperIndex = 0;
+				while (helperIndex < length)
 				{
 					// Helpers are pushed in reverse order, last first.
-					CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - num3]);
-					num3++;
+					CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - helperIndex]);
+					helperIndex++;
 				}
 				ControlCardCruel.lastclicked = this.transform;
 			}
@@ -318,18 +317,15 @@ public class ControlCardCruel : MonoBehaviour
 				this.originalyposition = this.transform.position;
 				this.originalrotation = this.transform.rotation;
 				Component[] componentsInChildren = this.GetComponentsInChildren(typeof(Rigidbody));
-				Component[] obj = componentsInChildren;
-				int num4 = 0;
-				int num5 = ((System.Array)obj).Length;
-				for (; num4 < num5; num4++)
+				int bodyIndex = 0;
+				for (; bodyIndex < componentsInChildren.Length; bodyIndex++)
 				{
-					((Rigidbody)obj[num4]).useGravity = false;
-					((Rigidbody)obj[num4]).velocity = Vector3.zero;
-					((Rigidbody)obj[num4]).angularVelocity = Vector3.zero;
+					((Rigidbody)componentsInChildren[bodyIndex]).useGravity = false;
+					((Rigidbody)componentsInChildren[bodyIndex]).velocity = Vector3.zero;
+					((Rigidbody)componentsInChildren[bodyIndex]).angularVelocity = Vector3.zero;
 				}
-				float num6 = 1f;
 				Vector3 position = this.transform.position;
-				position.y = num6;
+				position.y = 1f;
 				this.transform.position = position;
 				if (this.gameObject.layer == 9)
 				{
@@ -370,21 +366,16 @@ public class ControlCardCruel : MonoBehaviour
 		if (this.grabbed && !GameController.animating)
 		{
 			float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * (Mathf.PI / 180f)) / Mathf.Sin(CameraControl.y * (Mathf.PI / 180f));
-			float x = Input.mousePosition.x;
-			Vector3 mousePosition = Input.mousePosition;
-			Vector3 position = new Vector3(x, mousePosition.y, z);
+			Vector3 position = new Vector3(Input.mousePosition.x, Input.mousePosition.y, z);
 			Vector3 target = Camera.main.ScreenToWorldPoint(position) + this.offset;
-			float num = 1f;
 			Vector3 position2 = this.transform.position;
-			position2.y = num;
+			position2.y = 1f;
 			this.transform.position = position2;
-			float x2 = target.x;
 			position2 = this.transform.position;
-			position2.x = x2;
+			position2.x = target.x;
 			this.transform.position = position2;
-			float z2 = target.z;
 			position2 = this.transform.position;
-			position2.z = z2;
+			position2.z = target.z;
 			this.transform.position = position2;
 		}
 	}
@@ -435,27 +426,25 @@ public class ControlCardCruel : MonoBehaviour
 						this.transform.position = this.originalyposition;
 					
 					// Pop all piles
-					int num = 0;
-					int num2 = 52;
-					while (num < num2)
+					int cardIndex = 0;
+					while (cardIndex < 52)
 					{
-						CreateCardsCruel.CardsArray[num].card.SendMessage("PopAllPiles");
-						num = 1 + num;
+						CreateCardsCruel.CardsArray[cardIndex].card.SendMessage("PopAllPiles");
+						cardIndex = 1 + cardIndex;
 					}
 					CreateCardsCruel.MovesArray.Pop();
-					int num3 = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(CreateCardsCruel.QuantArray.Pop());
-					int num4 = 0;
-					while (num4 < num3)
+					int helperCount = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(CreateCardsCruel.QuantArray.Pop());
+					int helperIndex = 0;
+					while (helperIndex < helperCount)
 					{
 						CreateCardsCruel.HelpingArray.Pop();
-						num4++;
+						helperIndex++;
 					}
 					
 				}
 			
-				float num5 = 1f;
 				Vector3 position = this.transform.position;
-				position.y = num5;
+				position.y = 1f;
 				this.transform.position = position;
 				ControlCardCruel.placerange = 2f;
 				ControlCardCruel.placeable = false;
@@ -463,15 +452,13 @@ public class ControlCardCruel : MonoBehaviour
 				// Gravity stays off until the move animation ends, so physics does not pull the
 				// card away mid-flight.
 				while (GameController.animating) { yield return null; }
-				Component[] array = this.GetComponentsInChildren(typeof(Rigidbody));
-				Component[] obj = array;
-				int num6 = 0;
-				int num7 = ((System.Array)obj).Length;
-				for (; num6 < num7; num6++)
+				Component[] componentsInChildren = this.GetComponentsInChildren(typeof(Rigidbody));
+				int bodyIndex = 0;
+				for (; bodyIndex < componentsInChildren.Length; bodyIndex++)
 				{
-					((Rigidbody)obj[num6]).useGravity = true;
-					((Rigidbody)obj[num6]).velocity = Vector3.zero;
-					((Rigidbody)obj[num6]).angularVelocity = Vector3.zero;
+					((Rigidbody)componentsInChildren[bodyIndex]).useGravity = true;
+					((Rigidbody)componentsInChildren[bodyIndex]).velocity = Vector3.zero;
+					((Rigidbody)componentsInChildren[bodyIndex]).angularVelocity = Vector3.zero;
 				}
 				
 				// droping makes the next collision play a drop sound once.
@@ -485,9 +472,8 @@ public class ControlCardCruel : MonoBehaviour
 			{
 				if (this.flipable && this.thelast)
 				{
-					float num8 = 1f;
 					Vector3 position2 = this.transform.position;
-					position2.y = num8;
+					position2.y = 1f;
 					this.transform.position = position2;
 					StartCoroutine(FlipCard());
 					this.flipable = false;
@@ -497,22 +483,21 @@ public class ControlCardCruel : MonoBehaviour
 				if (!this.playing && (this.thebase && this.mycolor == 4 || !this.thebase))
 				{
 					CreateCardsCruel.redeal = true;
-					int num9 = 0;
-					int num10 = 52;
-					while (num9 < num10)
+					int cardIndex = 0;
+					while (cardIndex < 52)
 					{
-						CreateCardsCruel.CardsArray[num9].card.SendMessage("SavePosition");
-						num9++;
+						CreateCardsCruel.CardsArray[cardIndex].card.SendMessage("SavePosition");
+						cardIndex++;
 					}
 					CreateCardsCruel.saveGame = true;
 					CreateCardsCruel.MovesArray.Push(true);
 					CreateCardsCruel.QuantArray.Push(CreateCardsCruel.HelperArray.length);
 					int length = CreateCardsCruel.HelperArray.length;
-					int num11 = 0;
-					while (num11 < length)
+					int helperIndex = 0;
+					while (helperIndex < length)
 					{
-						CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - num11]);
-						num11++;
+						CreateCardsCruel.HelpingArray.Push(CreateCardsCruel.HelperArray[length - 1 - helperIndex]);
+						helperIndex++;
 					}
 					ControlCardCruel.lastclicked = this.transform;
 				}
@@ -527,7 +512,7 @@ public class ControlCardCruel : MonoBehaviour
 
 	public virtual IEnumerator FlipCard ()
 	{
-		float num = UnityEngine.Time.time;
+		float startTime = UnityEngine.Time.time;
 		Quaternion rotation = this.transform.rotation;
 		// animating blocks all card input until the flip ends; the card is kinematic so physics
 		// does not disturb the rotation.
@@ -537,15 +522,15 @@ public class ControlCardCruel : MonoBehaviour
 		this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.5f);
 		this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 		this.GetComponent<AudioSource>().Play();
-		float num2 = CameraControl.timeAnim;
+		float duration = CameraControl.timeAnim;
 		// Rotation is rebuilt from the start each frame, so after timeAnim seconds the card has
 		// turned exactly 180 degrees about its own up axis.
-		while (UnityEngine.Time.time < num + num2)
+		while (UnityEngine.Time.time < startTime + duration)
 		{
 			yield return null;
-			float num3 = UnityEngine.Time.time - num;
+			float elapsed = UnityEngine.Time.time - startTime;
 			this.transform.rotation = rotation;
-			this.transform.Rotate(Vector3.up, -180f * num3 / num2);
+			this.transform.Rotate(Vector3.up, -180f * elapsed / duration);
 		}
 		this.transform.rotation = rotation;
 		this.transform.Rotate(Vector3.up, -180f);
@@ -557,7 +542,7 @@ public class ControlCardCruel : MonoBehaviour
 
 	public virtual IEnumerator MoveCard (Vector3 destino)
 	{
-		float num = UnityEngine.Time.time;
+		float startTime = UnityEngine.Time.time;
 		Vector3 position = this.transform.position;
 		GameController.animating = true;
 		this.GetComponent<Rigidbody>().isKinematic = true;
@@ -569,12 +554,12 @@ public class ControlCardCruel : MonoBehaviour
 		{
 			this.GetComponent<AudioSource>().Play();
 		}
-		float num2 = CameraControl.timeAnim;
-		while (UnityEngine.Time.time < num + num2)
+		float duration = CameraControl.timeAnim;
+		while (UnityEngine.Time.time < startTime + duration)
 		{
 			yield return null;
-			float num3 = UnityEngine.Time.time - num;
-			this.transform.position = Vector3.Lerp(position, destino, num3 / num2);
+			float elapsed = UnityEngine.Time.time - startTime;
+			this.transform.position = Vector3.Lerp(position, destino, elapsed / duration);
 		}
 		this.transform.position = destino;
 		this.droping = true;

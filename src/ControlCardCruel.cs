@@ -154,7 +154,7 @@ public class ControlCardCruel : MonoBehaviour
 		bypasslast = false;
 		droping = false;
 		checklenght = false;
-		if ((bool)((UnityEngine.Object)this.GetComponent<Renderer>().material.GetTexture("_BumpMap")))
+		if (this.GetComponent<Renderer>().material.GetTexture("_BumpMap"))
 			temptext = (Texture2D)this.GetComponent<Renderer>().material.GetTexture("_BumpMap");
 	}
 
@@ -335,7 +335,7 @@ public class ControlCardCruel : MonoBehaviour
 				// The depth is corrected by how far the cursor sits above the card on screen,
 				// scaled by the tangent of the camera pitch, so a tilted camera keeps the card
 				// under the cursor; a pitch of 0 divides by zero.
-				float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * ((float)Math.PI / 180f)) / Mathf.Sin(CameraControl.y * ((float)Math.PI / 180f));
+				float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 				this.offset = this.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, z));
 				ControlCardCruel.thenumber = this.mynumber;
 				ControlCardCruel.thebasegrabed = this.thebase;
@@ -365,7 +365,7 @@ public class ControlCardCruel : MonoBehaviour
 			return;
 		if (this.grabbed && !GameController.animating)
 		{
-			float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * (Mathf.PI / 180f)) / Mathf.Sin(CameraControl.y * (Mathf.PI / 180f));
+			float z = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 			Vector3 position = new Vector3(Input.mousePosition.x, Input.mousePosition.y, z);
 			Vector3 target = Camera.main.ScreenToWorldPoint(position) + this.offset;
 			Vector3 position2 = this.transform.position;

@@ -162,9 +162,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 	
 	public virtual float RoundTwo(float num)
 	{
-		float temp;
-		temp = Mathf.Round(num * 100) / 100f;
-		return temp;
+		return Mathf.Round(num * 100) / 100f;
 	}
 	public virtual IEnumerator DealCards()
 	{
@@ -195,8 +193,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 					{
 						tempObject1 = RuntimeServices.Coerce(tempObject1, typeof(CardClass));
 					}
-					CardClass tempmain1 = (CardClass) tempObject1;
-					tempmain = tempmain1;
+					tempmain = (CardClass) tempObject1;
 				}
 				else
 				{
@@ -217,18 +214,14 @@ public partial class CreateCardsCruel : MonoBehaviour {
 						CardClass tempcard = (CardClass) tempObject2;
 						tempcard.number = ((CardClass) DeckArray[0]).number;
 						DeckArray.RemoveAt(0);
-						float tempfloat;
-						tempfloat = 1.5f - 0.05f * j;
 						Vector3 tempVec;
 						tempVec = tempcard.card.transform.position;
-						tempVec.y = tempfloat;
+						tempVec.y = 1.5f - 0.05f * j;
 						tempcard.card.transform.position = tempVec;
 
-						float tempx;
-						tempx = tempcard.card.transform.position.x - j * 0.4f;
 						Vector3 tempVec2;
 						tempVec2 = tempcard.card.transform.position;
-						tempVec2.x = tempx;
+						tempVec2.x = tempcard.card.transform.position.x - j * 0.4f;
 						tempcard.card.transform.position = tempVec2;
 						tempcard.card.SendMessage("MakePlaying", true);
 						if (j > 0)
@@ -381,25 +374,23 @@ public partial class CreateCardsCruel : MonoBehaviour {
 				}
 			}
 		}
-		bool key;
-		key = Input.GetKey(KeyCode.LeftCommand);
-		if (!key)
+		bool modifierHeld;
+		modifierHeld = Input.GetKey(KeyCode.LeftCommand);
+		if (!modifierHeld)
 		{
-			key = Input.GetKey(KeyCode.RightCommand);
+			modifierHeld = Input.GetKey(KeyCode.RightCommand);
 		}
-		if (!key)
+		if (!modifierHeld)
 		{
-			key = Input.GetKey(KeyCode.LeftControl);
+			modifierHeld = Input.GetKey(KeyCode.LeftControl);
 		}
-		if (!key)
+		if (!modifierHeld)
 		{
-			key = Input.GetKey(KeyCode.RightControl);
+			modifierHeld = Input.GetKey(KeyCode.RightControl);
 		}
-		bool secondtype;
-		secondtype = key;
 		if (!finished && !dealing && Application.loadedLevelName == "Game" && !ControlCardCruel.grabbing && !GameController.animating)
 		{
-			if (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && (secondtype != false)))
+			if (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && modifierHeld))
 			{
 				if (MovesArray.length > 0)
 				{
@@ -415,9 +406,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 						}
 					}
 					gameObject.GetComponent<AudioSource>().clip = undosound;
-					float aux;
-					aux = MovesArray.length * 0.01f;
-					gameObject.GetComponent<AudioSource>().pitch = 1 + aux;
+					gameObject.GetComponent<AudioSource>().pitch = 1 + MovesArray.length * 0.01f;
 					gameObject.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 					gameObject.GetComponent<AudioSource>().Play();
 				}
@@ -462,12 +451,11 @@ public partial class CreateCardsCruel : MonoBehaviour {
 					transformers = temptrans.GetComponentsInChildren(typeof(Transform));
 					Transform othertrans = null;
 					{
-						Component[] candidates = transformers;
 						int index = 0;
-						while (index < candidates.Length)
+						while (index < transformers.Length)
 						{
 							Transform candidate;
-							candidate = (Transform) candidates[index++];
+							candidate = (Transform) transformers[index++];
 							if (candidate.parent == temptrans)
 							{
 								othertrans = candidate;
@@ -479,7 +467,6 @@ public partial class CreateCardsCruel : MonoBehaviour {
 					tempcard2.trans = temptrans;
 					tempcard2.card = temptrans.gameObject;
 					ControlCardCruel cccruel;
-					cccruel = null;
 					cccruel = (ControlCardCruel) temptrans.gameObject.GetComponent("ControlCardCruel");
 					if (cccruel)
 					{
@@ -554,55 +541,55 @@ public partial class CreateCardsCruel : MonoBehaviour {
 		basecount2 = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
 		basecount3 = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
 		basecount4 = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int cc;
-		for (cc = 0; cc < 52; cc++)
+		int i;
+		for (i = 0; i < 52; i++)
 		{
 			ControlCardCruel thecard;
-			thecard = (ControlCardCruel) CardsArray[cc].card.GetComponent(typeof(ControlCardCruel));
-			if ((CardsArray[cc].number == basecount1) && (CardsArray[cc].suite == 1) && thecard.thelast)
+			thecard = (ControlCardCruel) CardsArray[i].card.GetComponent(typeof(ControlCardCruel));
+			if ((CardsArray[i].number == basecount1) && (CardsArray[i].suite == 1) && thecard.thelast)
 			{
-				if (CardsArray[cc].card.transform.childCount == 0)
+				if (CardsArray[i].card.transform.childCount == 0)
 				{
 					if (Application.loadedLevelName == "Game")
 					{
-						CardsArray[cc].card.SendMessage("TryAutoPlay");
+						CardsArray[i].card.SendMessage("TryAutoPlay");
 					}
 					StartCoroutine(DelayedAutoPlay());
 					break;
 				}
 			}
-			if ((CardsArray[cc].number == basecount2) && (CardsArray[cc].suite == 2) && thecard.thelast)
+			if ((CardsArray[i].number == basecount2) && (CardsArray[i].suite == 2) && thecard.thelast)
 			{
-				if (CardsArray[cc].card.transform.childCount == 0)
+				if (CardsArray[i].card.transform.childCount == 0)
 				{
 					if (Application.loadedLevelName == "Game")
 					{
-						CardsArray[cc].card.SendMessage("TryAutoPlay");
+						CardsArray[i].card.SendMessage("TryAutoPlay");
 					}
 					StartCoroutine(DelayedAutoPlay());
 					break;
 				}
 			}
-			if ((CardsArray[cc].number == basecount3) && (CardsArray[cc].suite == 3) && thecard.thelast)
+			if ((CardsArray[i].number == basecount3) && (CardsArray[i].suite == 3) && thecard.thelast)
 			{
-				if (CardsArray[cc].card.transform.childCount == 0)
+				if (CardsArray[i].card.transform.childCount == 0)
 				{
 					if (Application.loadedLevelName == "Game")
 					{
-						CardsArray[cc].card.SendMessage("TryAutoPlay");
+						CardsArray[i].card.SendMessage("TryAutoPlay");
 					}
 
 					StartCoroutine(DelayedAutoPlay());
 					break;
 				}
 			}
-			if ((CardsArray[cc].number == basecount4) && (CardsArray[cc].suite == 4) && thecard.thelast)
+			if ((CardsArray[i].number == basecount4) && (CardsArray[i].suite == 4) && thecard.thelast)
 			{
-				if (CardsArray[cc].card.transform.childCount == 0)
+				if (CardsArray[i].card.transform.childCount == 0)
 				{
 					if (Application.loadedLevelName == "Game")
 					{
-						CardsArray[cc].card.SendMessage("TryAutoPlay");
+						CardsArray[i].card.SendMessage("TryAutoPlay");
 					}
 
 					StartCoroutine(DelayedAutoPlay());

@@ -97,7 +97,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(thecard.thebase) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(thecard.playing) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(thecard.helper) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + ((int) CardsArray[i].card.layer) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + CardsArray[i].card.layer + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[i].card.transform.position.x) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[i].card.transform.position.y) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[i].card.transform.position.z) + ",";
@@ -145,7 +145,7 @@ public partial class CreateCardsCruel : MonoBehaviour {
 	
 	public virtual bool ParseBool(string str)
 	{
-		return (str == "T") ? true : false;
+		return str == "T";
 	}
 	
 	public virtual string BoolChar(bool bol)

@@ -25,7 +25,7 @@ public partial class CreateCardsCruel {
 			for ( i = 0; i < 52; i++)
 			{
 				CardClass tempcard = new CardClass();
-				tempcard.card = (GameObject) Instantiate(CardSample);
+				tempcard.card = Instantiate(CardSample);
 				tempcard.trans = tempcard.card.transform;
 				tempcard.trans.parent = transform;
 				tempcard.number = i % 13 + 1;
@@ -40,7 +40,7 @@ public partial class CreateCardsCruel {
 			// the redeal button (mycolor 4).
 			for ( i = 0; i < 5; i++)
 			{
-				GameObject tempbase = (GameObject) Instantiate(BaseSample);
+				GameObject tempbase = Instantiate(BaseSample);
 				tempbase.transform.parent = transform;
 				tempbase.transform.position = new Vector3((i < 4) ? 20.45f + spacing * i : 20.45f - 3 * spacing, 0, 20 - offy);
 				tempbase.transform.rotation = Quaternion.Euler(90, 0, 0);

@@ -159,9 +159,9 @@ public class ControlCardCanfield : MonoBehaviour
 
 	public virtual void Update()
 	{
-		float sqrMagnitude = default(float);
-		bool flag = default(bool);
-		int num = GUISettingss.selectionSet + 1;
+		float distance = 0f;
+		bool singleCard = false;
+		int setNumber = GUISettingss.selectionSet + 1;
 		if (!GameController.animating)
 		{
 			if (thenumber != 0)
@@ -169,13 +169,13 @@ public class ControlCardCanfield : MonoBehaviour
 				// Distance from the held card to this one, computed only while a card is held
 				// (thenumber is non-zero); otherwise it stays 0 and the range checks below are not
 				// reached.
-				sqrMagnitude = (thecard.position - transform.position).magnitude;
-				flag = true;
+				distance = (thecard.position - transform.position).magnitude;
+				singleCard = true;
 				// A held card with children drags a run; only a single card may go onto a
-				// foundation, so flag gates the foundation test.
+				// foundation, so singleCard gates the foundation test.
 				if (thecard.childCount > 0)
 				{
-					flag = false;
+					singleCard = false;
 				}
 			}
 			if (thelast && !thebase && !helper)
@@ -183,11 +183,11 @@ public class ControlCardCanfield : MonoBehaviour
 				// Tableau target: opposite colour, one rank higher than the held card, within 2
 				// units, and with nothing on top. The 13-on-1 branch lets a King go on an Ace, so
 				// ranks wrap around.
-				if (thenumber != 0 && thecolor != mycolor && !(sqrMagnitude >= 2f) && transform.childCount == 0 && (thenumber == mynumber - 1 || (thenumber == 13 && mynumber == 1)))
+				if (thenumber != 0 && thecolor != mycolor && !(distance >= 2f) && transform.childCount == 0 && (thenumber == mynumber - 1 || (thenumber == 13 && mynumber == 1)))
 				{
 					// Selection sets 3 and 5 drop the bump map while highlighted so the grey tint
 					// shows; temptext keeps the texture for restoring it later.
-					if (num == 3 || num == 5)
+					if (setNumber == 3 || setNumber == 5)
 					{
 						if (GetComponent<Renderer>().material.GetTexture("_BumpMap"))
 						{
@@ -210,14 +210,14 @@ public class ControlCardCanfield : MonoBehaviour
 				{
 					GetComponent<Renderer>().materials[0].color = Color.white;
 					GetComponent<Renderer>().materials[1].color = Color.white;
-					if ((num == 3 || num == 5) && Application.loadedLevelName == "Game")
+					if ((setNumber == 3 || setNumber == 5) && Application.loadedLevelName == "Game")
 					{
 						GetComponent<Renderer>().material.SetTexture("_BumpMap", temptext);
-						if (num == 3)
+						if (setNumber == 3)
 						{
 							GetComponent<Renderer>().material.color = new Color(0.672f, 0.672f, 0.672f, 1f);
 						}
-						if (num == 5)
+						if (setNumber == 5)
 						{
 							GetComponent<Renderer>().material.color = new Color(0.709f, 0.709f, 0.709f, 1f);
 						}
@@ -229,9 +229,9 @@ public class ControlCardCanfield : MonoBehaviour
 				// Foundation test: same suite and one rank up (wrapping 13 to 1), within
 				// placerange, single card only. Colour 3 marks a pile that takes any card within 2
 				// units while it is uncovered.
-				if (thenumber != 0 && ((thesuite == mysuite && !(sqrMagnitude >= placerange) && flag && (thenumber == mynumber + 1 || (thenumber == 1 && mynumber == 13))) || (mycolor == 3 && thelast && !(sqrMagnitude >= 2f))))
+				if (thenumber != 0 && ((thesuite == mysuite && !(distance >= placerange) && singleCard && (thenumber == mynumber + 1 || (thenumber == 1 && mynumber == 13))) || (mycolor == 3 && thelast && !(distance >= 2f))))
 				{
-					if (num == 5)
+					if (setNumber == 5)
 					{
 						if (GetComponent<Renderer>().material.GetTexture("_BumpMap"))
 						{
@@ -260,16 +260,16 @@ public class ControlCardCanfield : MonoBehaviour
 				{
 					GetComponent<Renderer>().materials[0].color = Color.white;
 					GetComponent<Renderer>().materials[1].color = Color.white;
-					// Only set 5 restores the texture here, so the num == 3 tint inside this block
+					// Only set 5 restores the texture here, so the setNumber == 3 tint inside this block
 					// is never reached.
-					if (num == 5 && Application.loadedLevelName == "Game")
+					if (setNumber == 5 && Application.loadedLevelName == "Game")
 					{
 						GetComponent<Renderer>().material.SetTexture("_BumpMap", temptext);
-						if (num == 3)
+						if (setNumber == 3)
 						{
 							GetComponent<Renderer>().material.color = new Color(0.672f, 0.672f, 0.672f, 1f);
 						}
-						if (num == 5)
+						if (setNumber == 5)
 						{
 							GetComponent<Renderer>().material.color = new Color(0.709f, 0.709f, 0.709f, 1f);
 						}
@@ -305,10 +305,10 @@ public class ControlCardCanfield : MonoBehaviour
 			// it.
 			if (thelast && playing && !thebase && !helper && !reserve && (bool)transform.parent && transform.parent.name == "Card Canfield(Clone)")
 			{
-				ControlCardCanfield controlCardCanfield = (ControlCardCanfield)transform.parent.GetComponent(typeof(ControlCardCanfield));
-				if (controlCardCanfield.mycolor != mycolor && (controlCardCanfield.mynumber == mynumber + 1 || (controlCardCanfield.mynumber == 1 && mynumber == 13)))
+				ControlCardCanfield parentCard = (ControlCardCanfield)transform.parent.GetComponent(typeof(ControlCardCanfield));
+				if (parentCard.mycolor != mycolor && (parentCard.mynumber == mynumber + 1 || (parentCard.mynumber == 1 && mynumber == 13)))
 				{
-					controlCardCanfield.thelast = true;
+					parentCard.thelast = true;
 				}
 			}
 			if (reserve && thelast)
@@ -325,52 +325,52 @@ public class ControlCardCanfield : MonoBehaviour
 				StartCoroutine(UndoMove());
 			}
 		}
-		// Tidies a colour 3 pile for about 3 seconds after a drop (see DelayedCheck). num2
-		// collects the lowest world z and num3 the highest local y; start values are 15 and -5.
+		// Tidies a colour 3 pile for about 3 seconds after a drop (see DelayedCheck). lowestZ
+		// collects the lowest world z and highestY the highest local y; start values are 15 and -5.
 		if (checklenght && thenumber == 0 && !GameController.animating && !droping && thebase && mycolor == 3)
 		{
 			Component[] componentsInChildren = GetComponentsInChildren(typeof(Transform));
-			float num2 = 15f;
-			float num3 = -5f;
+			float lowestZ = 15f;
+			float highestY = -5f;
 			Component[] array = componentsInChildren;
 			int i = 0;
 			for (int length = array.Length; i < length; i++)
 			{
-				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).position.z >= num2))
+				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).position.z >= lowestZ))
 				{
-					num2 = ((Transform)array[i]).position.z;
+					lowestZ = ((Transform)array[i]).position.z;
 				}
-				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).localPosition.y <= num3))
+				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).localPosition.y <= highestY))
 				{
-					num3 = ((Transform)array[i]).localPosition.y;
+					highestY = ((Transform)array[i]).localPosition.y;
 				}
 			}
 			// Beyond 14 transforms (the pile plus at least 13 cards) the physics is frozen so the
 			// stack cannot topple.
 			if (componentsInChildren.Length > 14)
 			{
-				Component[] componentsInChildren2 = GetComponentsInChildren(typeof(Rigidbody));
+				Component[] rigidbodies = GetComponentsInChildren(typeof(Rigidbody));
 				int j = 0;
-				for (int length2 = componentsInChildren2.Length; j < length2; j++)
+				for (int length2 = rigidbodies.Length; j < length2; j++)
 				{
-					((Rigidbody)componentsInChildren2[j]).isKinematic = true;
+					((Rigidbody)rigidbodies[j]).isKinematic = true;
 				}
 			}
 			// The pile is shifted 0.01 per frame toward +z while its lowest card is under 9 and
 			// toward -z while it is over 9.5, so the z range settles inside 9–9.5.
-			if (!(num2 >= 9f))
+			if (!(lowestZ >= 9f))
 			{
 				int k = 0;
 				for (int length3 = componentsInChildren.Length; k < length3; k++)
 				{
 					if ((bool)((Transform)componentsInChildren[k]).parent && ((Transform)componentsInChildren[k]).parent.name == "Card Canfield(Clone)")
 					{
-						float y = (((Transform)componentsInChildren[k]).localPosition = new Vector3(((Transform)componentsInChildren[k]).localPosition.x, num3, ((Transform)componentsInChildren[k]).localPosition.z)).y;
+						float y = (((Transform)componentsInChildren[k]).localPosition = new Vector3(((Transform)componentsInChildren[k]).localPosition.x, highestY, ((Transform)componentsInChildren[k]).localPosition.z)).y;
 						Vector3 position = (((Transform)componentsInChildren[k]).position = new Vector3(((Transform)componentsInChildren[k]).position.x, ((Transform)componentsInChildren[k]).position.y, ((Transform)componentsInChildren[k]).position.z + 0.01f));
 					}
 				}
 			}
-			if (!(num2 <= 9.5f))
+			if (!(lowestZ <= 9.5f))
 			{
 				int l = 0;
 				for (int length4 = componentsInChildren.Length; l < length4; l++)
@@ -379,7 +379,7 @@ public class ControlCardCanfield : MonoBehaviour
 					{
 						continue;
 					}
-					float y2 = (((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, num3, ((Transform)componentsInChildren[l]).localPosition.z)).y;
+					float y2 = (((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, highestY, ((Transform)componentsInChildren[l]).localPosition.z)).y;
 					Vector3 position2 = (((Transform)componentsInChildren[l]).position = new Vector3(((Transform)componentsInChildren[l]).position.x, ((Transform)componentsInChildren[l]).position.y, ((Transform)componentsInChildren[l]).position.z - 0.01f));
 					// Local y is clamped to no less than -0.833.
 					if (!(((Transform)componentsInChildren[l]).localPosition.y >= -0.833f))
@@ -673,11 +673,11 @@ public class ControlCardCanfield : MonoBehaviour
 		while (Time.time < initTime + timeAnim)
 		{
 			yield return null;
-			float num = Time.time - initTime;
+			float elapsed = Time.time - initTime;
 			transform.rotation = initrotation;
-			// The card turns from initrotation by the elapsed fraction each frame, and line 604
-			// lands it at exactly 180°.
-			transform.Rotate(Vector3.up, -180f * num / timeAnim);
+			// The card turns from initrotation by the elapsed fraction each frame, and the Rotate
+			// after the loop lands it at exactly 180°.
+			transform.Rotate(Vector3.up, -180f * elapsed / timeAnim);
 		}
 		transform.rotation = initrotation;
 		transform.Rotate(Vector3.up, -180f);
@@ -705,8 +705,8 @@ public class ControlCardCanfield : MonoBehaviour
 		while (Time.time < initTime + timeAnim)
 		{
 			yield return null;
-			float num = Time.time - initTime;
-			transform.position = Vector3.Lerp(origen, destino, num / timeAnim);
+			float elapsed = Time.time - initTime;
+			transform.position = Vector3.Lerp(origen, destino, elapsed / timeAnim);
 		}
 		transform.position = destino;
 		droping = true;

@@ -332,17 +332,15 @@ public class ControlCardCanfield : MonoBehaviour
 			Component[] componentsInChildren = GetComponentsInChildren(typeof(Transform));
 			float lowestZ = 15f;
 			float highestY = -5f;
-			Component[] array = componentsInChildren;
-			int i = 0;
-			for (int length = array.Length; i < length; i++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).position.z >= lowestZ))
+				if ((bool)((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).position.z >= lowestZ))
 				{
-					lowestZ = ((Transform)array[i]).position.z;
+					lowestZ = ((Transform)componentsInChildren[i]).position.z;
 				}
-				if ((bool)((Transform)array[i]).parent && ((Transform)array[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)array[i]).localPosition.y <= highestY))
+				if ((bool)((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).localPosition.y <= highestY))
 				{
-					highestY = ((Transform)array[i]).localPosition.y;
+					highestY = ((Transform)componentsInChildren[i]).localPosition.y;
 				}
 			}
 			// Beyond 14 transforms (the pile plus at least 13 cards) the physics is frozen so the
@@ -350,8 +348,7 @@ public class ControlCardCanfield : MonoBehaviour
 			if (componentsInChildren.Length > 14)
 			{
 				Component[] rigidbodies = GetComponentsInChildren(typeof(Rigidbody));
-				int j = 0;
-				for (int length2 = rigidbodies.Length; j < length2; j++)
+				for (int j = 0; j < rigidbodies.Length; j++)
 				{
 					((Rigidbody)rigidbodies[j]).isKinematic = true;
 				}
@@ -360,31 +357,29 @@ public class ControlCardCanfield : MonoBehaviour
 			// toward -z while it is over 9.5, so the z range settles inside 9–9.5.
 			if (!(lowestZ >= 9f))
 			{
-				int k = 0;
-				for (int length3 = componentsInChildren.Length; k < length3; k++)
+				for (int k = 0; k < componentsInChildren.Length; k++)
 				{
 					if ((bool)((Transform)componentsInChildren[k]).parent && ((Transform)componentsInChildren[k]).parent.name == "Card Canfield(Clone)")
 					{
-						float y = (((Transform)componentsInChildren[k]).localPosition = new Vector3(((Transform)componentsInChildren[k]).localPosition.x, highestY, ((Transform)componentsInChildren[k]).localPosition.z)).y;
-						Vector3 position = (((Transform)componentsInChildren[k]).position = new Vector3(((Transform)componentsInChildren[k]).position.x, ((Transform)componentsInChildren[k]).position.y, ((Transform)componentsInChildren[k]).position.z + 0.01f));
+						((Transform)componentsInChildren[k]).localPosition = new Vector3(((Transform)componentsInChildren[k]).localPosition.x, highestY, ((Transform)componentsInChildren[k]).localPosition.z);
+						((Transform)componentsInChildren[k]).position = new Vector3(((Transform)componentsInChildren[k]).position.x, ((Transform)componentsInChildren[k]).position.y, ((Transform)componentsInChildren[k]).position.z + 0.01f);
 					}
 				}
 			}
 			if (!(lowestZ <= 9.5f))
 			{
-				int l = 0;
-				for (int length4 = componentsInChildren.Length; l < length4; l++)
+				for (int l = 0; l < componentsInChildren.Length; l++)
 				{
 					if (!((Transform)componentsInChildren[l]).parent || !(((Transform)componentsInChildren[l]).parent.name == "Card Canfield(Clone)"))
 					{
 						continue;
 					}
-					float y2 = (((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, highestY, ((Transform)componentsInChildren[l]).localPosition.z)).y;
-					Vector3 position2 = (((Transform)componentsInChildren[l]).position = new Vector3(((Transform)componentsInChildren[l]).position.x, ((Transform)componentsInChildren[l]).position.y, ((Transform)componentsInChildren[l]).position.z - 0.01f));
+					((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, highestY, ((Transform)componentsInChildren[l]).localPosition.z);
+					((Transform)componentsInChildren[l]).position = new Vector3(((Transform)componentsInChildren[l]).position.x, ((Transform)componentsInChildren[l]).position.y, ((Transform)componentsInChildren[l]).position.z - 0.01f);
 					// Local y is clamped to no less than -0.833.
 					if (!(((Transform)componentsInChildren[l]).localPosition.y >= -0.833f))
 					{
-						float y3 = (((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, -0.833f, ((Transform)componentsInChildren[l]).localPosition.z)).y;
+						((Transform)componentsInChildren[l]).localPosition = new Vector3(((Transform)componentsInChildren[l]).localPosition.x, -0.833f, ((Transform)componentsInChildren[l]).localPosition.z);
 					}
 				}
 			}
@@ -393,7 +388,7 @@ public class ControlCardCanfield : MonoBehaviour
 		// it and stopped, so the cards do not pass through each other.
 		if (checklenght && playing && thenumber == 0 && !GameController.animating && !droping && !CreateCardsCanfield.finished && (bool)transform.parent && transform.parent.name == "Card Canfield(Clone)" && !(transform.position.y - transform.parent.position.y >= 0.0015f))
 		{
-			float y4 = (transform.position = new Vector3(transform.position.x, transform.parent.position.y + 0.02f, transform.position.z)).y;
+			transform.position = new Vector3(transform.position.x, transform.parent.position.y + 0.02f, transform.position.z);
 			GetComponent<Rigidbody>().velocity = Vector3.zero;
 			GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 		}
@@ -501,7 +496,7 @@ public class ControlCardCanfield : MonoBehaviour
 				}
 				// The card is raised to y = 1 to drag above the table. Layer 9 becomes 10 while it
 				// is held.
-				float y = (transform.position = new Vector3(transform.position.x, 1f, transform.position.z)).y;
+				transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
 				if (base.gameObject.layer == 9)
 				{
 					base.gameObject.layer = 10;
@@ -605,7 +600,7 @@ public class ControlCardCanfield : MonoBehaviour
 					CreateCardsCanfield.Card2Array.Pop();
 					CreateCardsCanfield.Card3Array.Pop();
 				}
-				float y = (transform.position = new Vector3(transform.position.x, 1f, transform.position.z)).y;
+				transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
 				placerange = 2f;
 				placeable = false;
 				transform.rotation = originalrotation;
@@ -616,8 +611,7 @@ public class ControlCardCanfield : MonoBehaviour
 					yield return null;
 				}
 				Component[] rigbodies = GetComponentsInChildren(typeof(Rigidbody));
-				int j = 0;
-				for (int length = rigbodies.Length; j < length; j++)
+				for (int j = 0; j < rigbodies.Length; j++)
 				{
 					((Rigidbody)rigbodies[j]).useGravity = true;
 					((Rigidbody)rigbodies[j]).velocity = Vector3.zero;
@@ -632,7 +626,7 @@ public class ControlCardCanfield : MonoBehaviour
 			{
 				if (flipable && thelast)
 				{
-					float y2 = (transform.position = new Vector3(transform.position.x, 1f, transform.position.z)).y;
+					transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
 					StartCoroutine(FlipCard());
 					flipable = false;
 				}

@@ -303,7 +303,7 @@ public class ControlCardCanfield : MonoBehaviour
 			// When this exposed card sits correctly on its parent (opposite colour, one rank
 			// lower), the parent is marked movable as well, so the whole run can be picked up from
 			// it.
-			if (thelast && playing && !thebase && !helper && !reserve && (bool)transform.parent && transform.parent.name == "Card Canfield(Clone)")
+			if (thelast && playing && !thebase && !helper && !reserve && transform.parent && transform.parent.name == "Card Canfield(Clone)")
 			{
 				ControlCardCanfield parentCard = (ControlCardCanfield)transform.parent.GetComponent(typeof(ControlCardCanfield));
 				if (parentCard.mycolor != mycolor && (parentCard.mynumber == mynumber + 1 || (parentCard.mynumber == 1 && mynumber == 13)))
@@ -334,11 +334,11 @@ public class ControlCardCanfield : MonoBehaviour
 			float highestY = -5f;
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				if ((bool)((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).position.z >= lowestZ))
+				if (((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).position.z >= lowestZ))
 				{
 					lowestZ = ((Transform)componentsInChildren[i]).position.z;
 				}
-				if ((bool)((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).localPosition.y <= highestY))
+				if (((Transform)componentsInChildren[i]).parent && ((Transform)componentsInChildren[i]).parent.name == "Card Canfield(Clone)" && !(((Transform)componentsInChildren[i]).localPosition.y <= highestY))
 				{
 					highestY = ((Transform)componentsInChildren[i]).localPosition.y;
 				}
@@ -359,7 +359,7 @@ public class ControlCardCanfield : MonoBehaviour
 			{
 				for (int k = 0; k < componentsInChildren.Length; k++)
 				{
-					if ((bool)((Transform)componentsInChildren[k]).parent && ((Transform)componentsInChildren[k]).parent.name == "Card Canfield(Clone)")
+					if (((Transform)componentsInChildren[k]).parent && ((Transform)componentsInChildren[k]).parent.name == "Card Canfield(Clone)")
 					{
 						((Transform)componentsInChildren[k]).localPosition = new Vector3(((Transform)componentsInChildren[k]).localPosition.x, highestY, ((Transform)componentsInChildren[k]).localPosition.z);
 						((Transform)componentsInChildren[k]).position = new Vector3(((Transform)componentsInChildren[k]).position.x, ((Transform)componentsInChildren[k]).position.y, ((Transform)componentsInChildren[k]).position.z + 0.01f);
@@ -386,7 +386,7 @@ public class ControlCardCanfield : MonoBehaviour
 		}
 		// A played card that has sunk within 0.0015 of its parent's height is raised to 0.02 above
 		// it and stopped, so the cards do not pass through each other.
-		if (checklenght && playing && thenumber == 0 && !GameController.animating && !droping && !CreateCardsCanfield.finished && (bool)transform.parent && transform.parent.name == "Card Canfield(Clone)" && !(transform.position.y - transform.parent.position.y >= 0.0015f))
+		if (checklenght && playing && thenumber == 0 && !GameController.animating && !droping && !CreateCardsCanfield.finished && transform.parent && transform.parent.name == "Card Canfield(Clone)" && !(transform.position.y - transform.parent.position.y >= 0.0015f))
 		{
 			transform.position = new Vector3(transform.position.x, transform.parent.position.y + 0.02f, transform.position.z);
 			GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -394,7 +394,7 @@ public class ControlCardCanfield : MonoBehaviour
 		}
 		// An empty colour 3 pile draws in the current reserve top card, which flies 0.5 above the
 		// pile and drops into it under gravity.
-		if (checklenght && thebase && mycolor == 3 && transform.childCount == 0 && (bool)lastreserve)
+		if (checklenght && thebase && mycolor == 3 && transform.childCount == 0 && lastreserve)
 		{
 			lastreserve.SendMessage("MoveCard", new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z));
 			lastreserve.SendMessage("MakeCheck", true);
@@ -503,10 +503,10 @@ public class ControlCardCanfield : MonoBehaviour
 				}
 				screenSpace = Camera.main.WorldToScreenPoint(transform.position);
 				// The depth grows with the pointer's screen height, scaled by cot of
-				// CameraControl.y in degrees (0.017453292 is π/180), so the pointer's offset from
+				// CameraControl.y in degrees (Mathf.Deg2Rad is π/180), so the pointer's offset from
 				// the card stays constant while the view is tilted. The same formula is used in
 				// OnMouseDrag.
-				offset = transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z + (Input.mousePosition.y - screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.017453292f) / Mathf.Sin(CameraControl.y * 0.017453292f)));
+				offset = transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z + (Input.mousePosition.y - screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad)));
 				thenumber = mynumber;
 				thesuite = mysuite;
 				thecolor = mycolor;
@@ -531,7 +531,7 @@ public class ControlCardCanfield : MonoBehaviour
 	{
 		if (grabbed && !GameController.animating)
 		{
-			float z = screenSpace.z + (Input.mousePosition.y - screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.017453292f) / Mathf.Sin(CameraControl.y * 0.017453292f);
+			float z = screenSpace.z + (Input.mousePosition.y - screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 			Vector3 mousePosition = Input.mousePosition;
 			Vector3 vector = new Vector3(mousePosition.x, mousePosition.y, z);
 			vector = Camera.main.ScreenToWorldPoint(vector);

@@ -389,9 +389,8 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		{
 			modifierPressed = Input.GetKey(KeyCode.RightControl);
 		}
-		bool modifierHeld = modifierPressed;
 		// Undo is blocked while dealing, dragging or animating, and when no moves are recorded.
-		if (!CreateCardsCanfield.finished && !CreateCardsCanfield.dealing && Application.loadedLevelName == "Game" && !ControlCardCanfield.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && modifierHeld)) && CreateCardsCanfield.MovesArray.length > 0)
+		if (!CreateCardsCanfield.finished && !CreateCardsCanfield.dealing && Application.loadedLevelName == "Game" && !ControlCardCanfield.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && modifierPressed)) && CreateCardsCanfield.MovesArray.length > 0)
 		{
 			// A true entry records a stock deal; a false entry only restores the three slot
 			// references.
@@ -530,9 +529,8 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card1);
 			CreateCardsCanfield.card1.card.transform.parent = ((Component)this).transform;
 			CreateCardsCanfield.card1.card.transform.DetachChildren();
-			float y = CreateCardsCanfield.card1.card.transform.position.y - 4;
 			Vector3 position = CreateCardsCanfield.card1.card.transform.position;
-			position.y = y;
+			position.y -= 4;
 			CreateCardsCanfield.card1.card.transform.position = position;
 			CreateCardsCanfield.card1 = null;
 		}
@@ -541,9 +539,8 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card2);
 			CreateCardsCanfield.card2.card.transform.parent = ((Component)this).transform;
 			CreateCardsCanfield.card2.card.transform.DetachChildren();
-			float y2 = CreateCardsCanfield.card2.card.transform.position.y - 4;
 			Vector3 position2 = CreateCardsCanfield.card2.card.transform.position;
-			position2.y = y2;
+			position2.y -= 4;
 			CreateCardsCanfield.card2.card.transform.position = position2;
 			CreateCardsCanfield.card2 = null;
 		}
@@ -551,9 +548,8 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		{
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card3);
 			CreateCardsCanfield.card3.card.transform.parent = ((Component)this).transform;
-			float y3 = CreateCardsCanfield.card3.card.transform.position.y - 4;
 			Vector3 position3 = CreateCardsCanfield.card3.card.transform.position;
-			position3.y = y3;
+			position3.y -= 4;
 			CreateCardsCanfield.card3.card.transform.position = position3;
 			CreateCardsCanfield.card3 = null;
 		}

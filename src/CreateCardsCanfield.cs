@@ -108,7 +108,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 	{
 		// This object survives scene loads, so Update hides the cards and bases outside the "Game"
 		// scene and shows them again on return.
-		UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)this);
+		UnityEngine.Object.DontDestroyOnLoad(this);
 	}
 
 	public void OnApplicationQuit()
@@ -142,7 +142,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		}
 		for (int i = 0; i < 52; i++)
 		{
-			controlCardCanfield = (ControlCardCanfield)(object)CreateCardsCanfield.CardsArray[i].card.GetComponent(typeof(ControlCardCanfield));
+			controlCardCanfield = (ControlCardCanfield)CreateCardsCanfield.CardsArray[i].card.GetComponent(typeof(ControlCardCanfield));
 			// Each card record is comma-separated: number, suite, color, then the flags thelast,
 			// flipable, thebase, playing, helper and reserve as "T"/"F". After those come the
 			// layer, position x/y/z, Euler angles x/y/z and the parent code.
@@ -163,7 +163,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			string parentCode = "N";
 			for (int j = 0; j < 9; j++)
 			{
-				if ((UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[i].card.transform.parent == (UnityEngine.Object)(object)CreateCardsCanfield.BasesArray[j].transform)
+				if (CreateCardsCanfield.CardsArray[i].card.transform.parent == CreateCardsCanfield.BasesArray[j].transform)
 				{
 					parentCode = Boo.Lang.Runtime.RuntimeServices.op_Addition("B", (object)j);
 				}
@@ -174,7 +174,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			{
 				for (int k = 0; k < 52; k++)
 				{
-					if ((UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[i].card.transform.parent == (UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[k].card.transform)
+					if (CreateCardsCanfield.CardsArray[i].card.transform.parent == CreateCardsCanfield.CardsArray[k].card.transform)
 					{
 						parentCode = Boo.Lang.Runtime.RuntimeServices.op_Addition("C", (object)k);
 					}
@@ -189,7 +189,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		int cardIndex = -1;
 		for (int l = 0; l < 52; l++)
 		{
-			if (CreateCardsCanfield.card1 != null && ((UnityEngine.Object)CreateCardsCanfield.card1.card == (UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[l].card))
+			if (CreateCardsCanfield.card1 != null && (CreateCardsCanfield.card1.card == CreateCardsCanfield.CardsArray[l].card))
 			{
 				cardIndex = l;
 			}
@@ -198,7 +198,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		cardIndex = -1;
 		for (int m = 0; m < 52; m++)
 		{
-			if (CreateCardsCanfield.card2 != null && ((UnityEngine.Object)CreateCardsCanfield.card2.card == (UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[m].card))
+			if (CreateCardsCanfield.card2 != null && (CreateCardsCanfield.card2.card == CreateCardsCanfield.CardsArray[m].card))
 			{
 				cardIndex = m;
 			}
@@ -207,7 +207,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		cardIndex = -1;
 		for (int n = 0; n < 52; n++)
 		{
-			if (CreateCardsCanfield.card3 != null && ((UnityEngine.Object)CreateCardsCanfield.card3.card == (UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[n].card))
+			if (CreateCardsCanfield.card3 != null && (CreateCardsCanfield.card3.card == CreateCardsCanfield.CardsArray[n].card))
 			{
 				cardIndex = n;
 			}
@@ -219,7 +219,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		{
 			for (int c = 0; c < 52; c++)
 			{
-				if ((UnityEngine.Object)((CardClass)CreateCardsCanfield.DeckArray[d]).card == (UnityEngine.Object)(object)CreateCardsCanfield.CardsArray[c].card)
+				if (((CardClass)CreateCardsCanfield.DeckArray[d]).card == CreateCardsCanfield.CardsArray[c].card)
 				{
 					GUISettingss.savedGame = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(GUISettingss.savedGame, (object)c), "|");
 					break;
@@ -270,14 +270,14 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		{
 			for (int i = 0; i < 52; i++)
 			{
-				if ((bool)(UnityEngine.Object)CreateCardsCanfield.CardsArray[i].card)
+				if (CreateCardsCanfield.CardsArray[i].card)
 				{
 					CreateCardsCanfield.CardsArray[i].card.SetActive(false);
 				}
 			}
 			for (int j = 0; j < 9; j++)
 			{
-				if ((bool)(UnityEngine.Object)CreateCardsCanfield.BasesArray[j])
+				if (CreateCardsCanfield.BasesArray[j])
 				{
 					CreateCardsCanfield.BasesArray[j].SetActive(false);
 				}
@@ -302,17 +302,17 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		{
 			// GetComponentsInChildren also counts the base's own Rigidbody. So a count of 14 means
 			// 13 cards, and "> 13" on all four bases means every foundation is complete.
-			int count1 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody)));
-			int count2 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody)));
-			int count3 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody)));
-			int count4 = UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody)));
+			int count1 = CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int count2 = CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int count3 = CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int count4 = CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			if (count1 > 13 && count2 > 13 && count3 > 13 && count4 > 13)
 			{
 				CreateCardsCanfield.finished = true;
-				((Component)this).GetComponent<AudioSource>().clip = finish;
-				((Component)this).GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f, 1.2f);
-				((Component)this).GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
-				((Component)this).GetComponent<AudioSource>().Play();
+				this.GetComponent<AudioSource>().clip = finish;
+				this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f, 1.2f);
+				this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+				this.GetComponent<AudioSource>().Play();
 				GameOver.showGameOver = true;
 				GUISettingss.startNewGame = true;
 				this.SaveGame();
@@ -326,11 +326,11 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					CreateCardsCanfield.CardsArray[m].card.GetComponent<Rigidbody>().isKinematic = false;
 					CreateCardsCanfield.CardsArray[m].card.GetComponent<Rigidbody>().freezeRotation = false;
 					CreateCardsCanfield.CardsArray[m].card.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-					CreateCardsCanfield.CardsArray[m].card.GetComponent<Rigidbody>().AddExplosionForce((float)500, new Vector3(25f, -8f, 25f), (float)50, 3f);
+					CreateCardsCanfield.CardsArray[m].card.GetComponent<Rigidbody>().AddExplosionForce(500f, new Vector3(25f, -8f, 25f), 50f, 3f);
 				}
 				for (int n = 0; n < 52; n++)
 				{
-					CreateCardsCanfield.CardsArray[n].card.transform.parent = ((Component)this).transform;
+					CreateCardsCanfield.CardsArray[n].card.transform.parent = this.transform;
 				}
 			}
 			else
@@ -500,20 +500,20 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					CreateCardsCanfield.card3.card.layer = 11;
 				}
 			}
-			((Component)this).GetComponent<AudioSource>().clip = undosound;
+			this.GetComponent<AudioSource>().clip = undosound;
 			// Pitch rises with the depth of the undo history. For example, 10 remaining moves
 			// gives a pitch of 1.1.
 			float pitchOffset = (float)CreateCardsCanfield.MovesArray.length * 0.01f;
-			((Component)this).GetComponent<AudioSource>().pitch = 1f + pitchOffset;
-			((Component)this).GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
-			((Component)this).GetComponent<AudioSource>().Play();
+			this.GetComponent<AudioSource>().pitch = 1f + pitchOffset;
+			this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+			this.GetComponent<AudioSource>().Play();
 		}
 		// The deal request is consumed here. dealing stays true until the coroutine finishes,
 		// which blocks undo meanwhile.
 		if (CreateCardsCanfield.deal3)
 		{
 			CreateCardsCanfield.dealing = true;
-			((MonoBehaviour)this).StartCoroutine(this.DealThree());
+			this.StartCoroutine(this.DealThree());
 			CreateCardsCanfield.deal3 = false;
 		}
 	}
@@ -527,7 +527,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		if (CreateCardsCanfield.card1 != null && CreateCardsCanfield.card1.card.layer == 11)
 		{
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card1);
-			CreateCardsCanfield.card1.card.transform.parent = ((Component)this).transform;
+			CreateCardsCanfield.card1.card.transform.parent = this.transform;
 			CreateCardsCanfield.card1.card.transform.DetachChildren();
 			Vector3 position = CreateCardsCanfield.card1.card.transform.position;
 			position.y -= 4;
@@ -537,7 +537,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		if (CreateCardsCanfield.card2 != null && CreateCardsCanfield.card2.card.layer == 11)
 		{
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card2);
-			CreateCardsCanfield.card2.card.transform.parent = ((Component)this).transform;
+			CreateCardsCanfield.card2.card.transform.parent = this.transform;
 			CreateCardsCanfield.card2.card.transform.DetachChildren();
 			Vector3 position2 = CreateCardsCanfield.card2.card.transform.position;
 			position2.y -= 4;
@@ -547,7 +547,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		if (CreateCardsCanfield.card3 != null && CreateCardsCanfield.card3.card.layer == 11)
 		{
 			CreateCardsCanfield.HelperArray.Push((object)CreateCardsCanfield.card3);
-			CreateCardsCanfield.card3.card.transform.parent = ((Component)this).transform;
+			CreateCardsCanfield.card3.card.transform.parent = this.transform;
 			Vector3 position3 = CreateCardsCanfield.card3.card.transform.position;
 			position3.y -= 4;
 			CreateCardsCanfield.card3.card.transform.position = position3;
@@ -560,16 +560,16 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			int templen = CreateCardsCanfield.HelperArray.length;
 			for(int i=0; i<templen; i++)
 				CreateCardsCanfield.DeckArray.Push(CreateCardsCanfield.HelperArray.Pop());
-			((Component)this).GetComponent<AudioSource>().clip = intro;
-			((Component)this).GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f, 1.2f);
-			((Component)this).GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
-			((Component)this).GetComponent<AudioSource>().Play();
+			this.GetComponent<AudioSource>().clip = intro;
+			this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f, 1.2f);
+			this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
+			this.GetComponent<AudioSource>().Play();
 			// Restacked cards are placed face down at the stock position, each 0.025 higher. For
 			// example, the third card sits at y 0.075. Velocities are zeroed so physics does not
 			// scatter the pile.
 			for(int i=0; i<CreateCardsCanfield.DeckArray.length; i++)
 			{
-				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.parent = ((Component)this).transform;
+				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.parent = this.transform;
 				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.DetachChildren();
 				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.position = new Vector3(20.45f - 3 * CreateCardsCanfield.spacing, (i + 1) * 0.025f, (float)(20 - CreateCardsCanfield.offy));
 				Quaternion rotation = ((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.rotation;
@@ -670,7 +670,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		}
 		if (GUISettingss.autoplay)
 		{
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)this.StartAutoPlay());
+			this.StartCoroutine(this.StartAutoPlay());
 		}
 		// Cleared only after every wait, so input stays locked for the whole deal.
 		CreateCardsCanfield.dealing = false;
@@ -702,13 +702,13 @@ public partial class CreateCardsCanfield : MonoBehaviour
 		// The next rank is the child count plus firstnumber minus 1, wrapping from the King to the
 		// Ace. An empty base (count 1) asks for firstnumber. With firstnumber 5 and three cards
 		// already placed (count 4), it asks for 8; with firstnumber 12, count 3 asks for 1.
-		int next1 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
-		int next2 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
-		int next3 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
-		int next4 = (UnityScript.Lang.Extensions.get_length((Array)CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody))) + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next1 = (CreateCardsCanfield.base1.GetComponentsInChildren(typeof(Rigidbody)).Length + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next2 = (CreateCardsCanfield.base2.GetComponentsInChildren(typeof(Rigidbody)).Length + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next3 = (CreateCardsCanfield.base3.GetComponentsInChildren(typeof(Rigidbody)).Length + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
+		int next4 = (CreateCardsCanfield.base4.GetComponentsInChildren(typeof(Rigidbody)).Length + CreateCardsCanfield.firstnumber - 2) % 13 + 1;
 		for (int i = 0; i < 52; i++)
 		{
-			ControlCardCanfield controlCardCanfield = (ControlCardCanfield)(object)CreateCardsCanfield.CardsArray[i].card.GetComponent(typeof(ControlCardCanfield));
+			ControlCardCanfield controlCardCanfield = (ControlCardCanfield)CreateCardsCanfield.CardsArray[i].card.GetComponent(typeof(ControlCardCanfield));
 			// The card must be the exposed last card with nothing on it. A waste card qualifies
 			// only when it is one of the shown slots.
 			if (CreateCardsCanfield.CardsArray[i].number == next1 && CreateCardsCanfield.CardsArray[i].suite == 1 && controlCardCanfield.thelast && CreateCardsCanfield.CardsArray[i].card.transform.childCount == 0 && (!controlCardCanfield.helper || (controlCardCanfield.helper && ((CreateCardsCanfield.card1 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card1.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card1.suite) || (CreateCardsCanfield.card2 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card2.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card2.suite) || (CreateCardsCanfield.card3 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card3.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card3.suite)))))
@@ -718,7 +718,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				{
 					CreateCardsCanfield.CardsArray[i].card.SendMessage("TryAutoPlay");
 				}
-				((MonoBehaviour)this).StartCoroutine((IEnumerator)this.DelayedAutoPlay());
+				this.StartCoroutine(this.DelayedAutoPlay());
 				break;
 			}
 			if (CreateCardsCanfield.CardsArray[i].number == next2 && CreateCardsCanfield.CardsArray[i].suite == 2 && controlCardCanfield.thelast && CreateCardsCanfield.CardsArray[i].card.transform.childCount == 0 && (!controlCardCanfield.helper || (controlCardCanfield.helper && ((CreateCardsCanfield.card1 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card1.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card1.suite) || (CreateCardsCanfield.card2 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card2.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card2.suite) || (CreateCardsCanfield.card3 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card3.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card3.suite)))))
@@ -727,7 +727,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				{
 					CreateCardsCanfield.CardsArray[i].card.SendMessage("TryAutoPlay");
 				}
-				((MonoBehaviour)this).StartCoroutine((IEnumerator)this.DelayedAutoPlay());
+				this.StartCoroutine(this.DelayedAutoPlay());
 				break;
 			}
 			if (CreateCardsCanfield.CardsArray[i].number == next3 && CreateCardsCanfield.CardsArray[i].suite == 3 && controlCardCanfield.thelast && CreateCardsCanfield.CardsArray[i].card.transform.childCount == 0 && (!controlCardCanfield.helper || (controlCardCanfield.helper && ((CreateCardsCanfield.card1 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card1.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card1.suite) || (CreateCardsCanfield.card2 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card2.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card2.suite) || (CreateCardsCanfield.card3 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card3.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card3.suite)))))
@@ -736,7 +736,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				{
 					CreateCardsCanfield.CardsArray[i].card.SendMessage("TryAutoPlay");
 				}
-				((MonoBehaviour)this).StartCoroutine((IEnumerator)this.DelayedAutoPlay());
+				this.StartCoroutine(this.DelayedAutoPlay());
 				break;
 			}
 			if (CreateCardsCanfield.CardsArray[i].number == next4 && CreateCardsCanfield.CardsArray[i].suite == 4 && controlCardCanfield.thelast && CreateCardsCanfield.CardsArray[i].card.transform.childCount == 0 && (!controlCardCanfield.helper || (controlCardCanfield.helper && ((CreateCardsCanfield.card1 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card1.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card1.suite) || (CreateCardsCanfield.card2 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card2.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card2.suite) || (CreateCardsCanfield.card3 != null && CreateCardsCanfield.CardsArray[i].number == CreateCardsCanfield.card3.number && CreateCardsCanfield.CardsArray[i].suite == CreateCardsCanfield.card3.suite)))))
@@ -745,7 +745,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				{
 					CreateCardsCanfield.CardsArray[i].card.SendMessage("TryAutoPlay");
 				}
-				((MonoBehaviour)this).StartCoroutine((IEnumerator)this.DelayedAutoPlay());
+				this.StartCoroutine(this.DelayedAutoPlay());
 				break;
 			}
 		}
@@ -763,7 +763,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 	/// </summary>
 	public IEnumerator StartAutoPlay()
 	{
-		yield return (object)new WaitForSeconds(2f);
+		yield return new WaitForSeconds(2f);
 		this.AutoPlay();
 	}
 

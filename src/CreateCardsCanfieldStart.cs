@@ -26,7 +26,7 @@ public partial class CreateCardsCanfield
 				CardClass cardClass = new CardClass();
 				cardClass.card = UnityEngine.Object.Instantiate(this.CardSample);
 				cardClass.trans = cardClass.card.transform;
-				cardClass.trans.parent = ((Component)this).transform;
+				cardClass.trans.parent = this.transform;
 				CreateCardsCanfield.CardsArray.Add(cardClass);
 			}
 			// BasesArray 0-3 are the foundations of suits 1-4, 4-7 the tableau piles (colour 3) and
@@ -34,7 +34,7 @@ public partial class CreateCardsCanfield
 			for (int j = 0; j < 9; j++)
 			{
 				GameObject baseObject = UnityEngine.Object.Instantiate(this.BaseSample);
-				baseObject.transform.parent = ((Component)this).transform;
+				baseObject.transform.parent = this.transform;
 				float x = j < 8 ? 20.45f + (j % 4) * CreateCardsCanfield.spacing : 20.45f - 3 * CreateCardsCanfield.spacing;
 				baseObject.transform.position = new Vector3(x, 0f, (float)(20 - CreateCardsCanfield.offy - (j < 4 || j == 8 ? 0 : 4)));
 				baseObject.transform.eulerAngles = new Vector3(270f, 180f, 0f);
@@ -81,7 +81,7 @@ public partial class CreateCardsCanfield
 		GUISettingss.startNewGame = false;
 		// The chosen set may have changed outside the game. Each card's own Start caches the new bump
 		// texture and empties its history, so the shared move stacks are emptied with it.
-		Cards cards = ((Component)this).GetComponent<Cards>();
+		Cards cards = this.GetComponent<Cards>();
 		for (int m = 0; m < 52; m++)
 		{
 			CreateCardsCanfield.CardsArray[m].card.GetComponent<Renderer>().materials = cards.CardMaterials(GUISettingss.selectionSet, CreateCardsCanfield.CardsArray[m].number, CreateCardsCanfield.CardsArray[m].suite);
@@ -224,7 +224,7 @@ public partial class CreateCardsCanfield
 		card.SendMessage("MakeHelper", help);
 		card.SendMessage("MakeReserve", resv);
 		card.layer = layer;
-		cardClass.trans.parent = ((Component)this).transform;
+		cardClass.trans.parent = this.transform;
 		cardClass.trans.position = position;
 		cardClass.trans.eulerAngles = euler;
 	}

@@ -296,73 +296,73 @@ public class ControlCardFreecell : MonoBehaviour
 				}
 			}
 		}
-		// Column tidying for empty-column bases. It finds the nearest z (cardmax, starting at 15)
-		// and the highest local y (cardmin, starting at -5) among the stacked cards, then shifts
-		// every card 0.01 in z per frame and levels them to cardmin.
+		// Column tidying for empty-column bases. It finds the nearest z (nearestz, starting at 15)
+		// and the highest local y (highesty, starting at -5) among the stacked cards, then shifts
+		// every card 0.01 in z per frame and levels them to highesty.
 		if (ControlCardFreecell.checklenght && ControlCardFreecell.thenumber == 0 && !GameController.animating && !this.droping && this.thebase && this.mycolor == 3)
 		{
 			Component[] columncards = this.GetComponentsInChildren(typeof(UnityEngine.Transform));
-			float cardmax = 15.0f;
-			float cardmin = -5.0f;
+			float nearestz = 15.0f;
+			float highesty = -5.0f;
 			foreach (var ccard in columncards)
 			{
-				var tempn1 = (UnityEngine.Transform)ccard;
-				var cardparent = tempn1.parent;
+				var cardtransform = (UnityEngine.Transform)ccard;
+				var cardparent = cardtransform.parent;
 				if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 				{
-					if (tempn1.position.z < cardmax)
+					if (cardtransform.position.z < nearestz)
 					{
-						cardmax = tempn1.position.z;
+						nearestz = cardtransform.position.z;
 					}
 				}
 				if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 				{
-					if (tempn1.localPosition.y > cardmin)
+					if (cardtransform.localPosition.y > highesty)
 					{
-						cardmin = tempn1.localPosition.y;
+						highesty = cardtransform.localPosition.y;
 					}
 				}
 			}
 			// Below 9 the column is moved back (+z); above 9.5 it is moved forward. The 9 to 9.5
 			// band is a dead zone, so the shifting stops.
-			if (cardmax < 9)
+			if (nearestz < 9)
 			{
 				foreach (var ccard in columncards)
 				{
-					var tempn1e = (UnityEngine.Transform)ccard;
-					var nametemp2 = tempn1e.parent;
-					if (nametemp2 != null && nametemp2.name == "Card Freecell(Clone)")
+					var cardtransform = (UnityEngine.Transform)ccard;
+					var cardparent = cardtransform.parent;
+					if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 					{
-						UnityEngine.Vector3 localpos = tempn1e.localPosition;
-						localpos.y = cardmin;
-						tempn1e.localPosition = localpos;
-						UnityEngine.Vector3 worldpos = tempn1e.position;
-						worldpos.z = tempn1e.position.z + 0.01f;
-						tempn1e.position = worldpos;
+						UnityEngine.Vector3 localpos = cardtransform.localPosition;
+						localpos.y = highesty;
+						cardtransform.localPosition = localpos;
+						UnityEngine.Vector3 worldpos = cardtransform.position;
+						worldpos.z = cardtransform.position.z + 0.01f;
+						cardtransform.position = worldpos;
 					}
 				}
 			}
-			if (cardmax > 9.5f)
+			if (nearestz > 9.5f)
 			{
 				foreach (var ccard in columncards)
 				{
-					var tempn1e = (UnityEngine.Transform)ccard;
-					var nametemp2 = tempn1e.parent;
-					if (nametemp2 != null && nametemp2.name == "Card Freecell(Clone)")
+					var cardtransform = (UnityEngine.Transform)ccard;
+					var cardparent = cardtransform.parent;
+					if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 					{
-						UnityEngine.Vector3 localpos = tempn1e.localPosition;
-						localpos.y = cardmin;
-						tempn1e.localPosition = localpos;
-						UnityEngine.Vector3 worldpos = tempn1e.position;
-						worldpos.z = tempn1e.position.z - 0.01f;
-						tempn1e.position = worldpos;
+						UnityEngine.Vector3 localpos = cardtransform.localPosition;
+						localpos.y = highesty;
+						cardtransform.localPosition = localpos;
+						UnityEngine.Vector3 worldpos = cardtransform.position;
+						worldpos.z = cardtransform.position.z - 0.01f;
+						cardtransform.position = worldpos;
 						// Keeps each card's local height no lower than -0.833 while the column is
 						// pulled forward.
-						if (tempn1e.localPosition.y < -0.833f)
+						if (cardtransform.localPosition.y < -0.833f)
 						{
-							UnityEngine.Vector3 clampedpos = tempn1e.localPosition;
+							UnityEngine.Vector3 clampedpos = cardtransform.localPosition;
 							clampedpos.y = -0.833f;
-							tempn1e.localPosition = clampedpos;
+							cardtransform.localPosition = clampedpos;
 						}
 					}
 				}

@@ -148,7 +148,7 @@ public class ControlCardFreecell : MonoBehaviour
 				}
 				// dragcount counts the Rigidbodies in the dragged stack, including the top card,
 				// so moving one card gives 1.
-				ControlCardFreecell.dragcount = global::UnityScript.Lang.Extensions.get_length(ControlCardFreecell.thecard.GetComponentsInChildren(typeof(Rigidbody)));
+				ControlCardFreecell.dragcount = ControlCardFreecell.thecard.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			}
 			if (this.thelast && !(this.thebase || this.helper))
 			{
@@ -277,7 +277,7 @@ public class ControlCardFreecell : MonoBehaviour
 			{
 				// When a valid alternating sequence is exposed, the card below is marked last as
 				// well, so the whole run can be picked up.
-				if ((bool)this.transform.parent && this.transform.parent.name == "Card Freecell(Clone)")
+				if (this.transform.parent && this.transform.parent.name == "Card Freecell(Clone)")
 				{
 					childscript = (ControlCardFreecell)this.transform.parent.GetComponent(typeof(ControlCardFreecell));
 					if (childscript.mycolor != this.mycolor && childscript.mynumber == this.mynumber + 1)
@@ -367,7 +367,7 @@ public class ControlCardFreecell : MonoBehaviour
 					}
 				}
 			}
-			if (global::UnityScript.Lang.Extensions.get_length(columncards) > 1)
+			if (columncards.Length > 1)
 			{
 				// Cards that are covered become kinematic so the physics engine leaves a settled
 				// column alone.
@@ -487,7 +487,7 @@ public class ControlCardFreecell : MonoBehaviour
 						// Depth correction for the tilted camera: the vertical mouse offset is
 						// scaled by cot of the camera pitch (CameraControl.y, in degrees, turned
 						// to radians). At 45° cot is 1, so 100 pixels give a depth change of 3.
-						float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.0174532924f) / Mathf.Sin(CameraControl.y * 0.0174532924f);
+						float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 						this.offset = this.transform.position - Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y, wantedzpos));
 						ControlCardFreecell.thenumber = this.mynumber;
 						ControlCardFreecell.thesuite = this.mysuite;
@@ -518,7 +518,7 @@ public class ControlCardFreecell : MonoBehaviour
 		{
 			if (!GameController.animating)
 			{
-				float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.0174532924f) / Mathf.Sin(CameraControl.y * 0.0174532924f);
+				float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 				UnityEngine.Vector3 curScreenSpace = new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y, wantedzpos);
 				UnityEngine.Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenSpace) + this.offset;
 				UnityEngine.Vector3 dragpos = this.transform.position;
@@ -680,9 +680,9 @@ public class ControlCardFreecell : MonoBehaviour
 		CreateCardsFreecell.movescounter++;
 		CreateCardsFreecell.elasticCounter++;
 		// A win check is raised one second after the move. Tidying stops two seconds later.
-		yield return new WaitForSeconds((float)1.0);
+		yield return new WaitForSeconds(1.0f);
 		CreateCardsFreecell.checkgame = true;
-		yield return new WaitForSeconds((float)2.0);
+		yield return new WaitForSeconds(2.0f);
 		ControlCardFreecell.checklenght = false;
 	}
 

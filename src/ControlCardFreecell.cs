@@ -133,7 +133,7 @@ public class ControlCardFreecell : MonoBehaviour
 		// noalpha values 3 and 5 pick the themes whose bump map is removed while a card is
 		// highlighted, then restored afterwards.
 		int noalpha = GUISettingss.selectionSet + 1;
-		ControlCardFreecell childscript;
+		ControlCardFreecell parentscript;
 		if (!GameController.animating)
 		{
 			if (ControlCardFreecell.thenumber != 0)
@@ -279,10 +279,10 @@ public class ControlCardFreecell : MonoBehaviour
 				// well, so the whole run can be picked up.
 				if (this.transform.parent && this.transform.parent.name == "Card Freecell(Clone)")
 				{
-					childscript = (ControlCardFreecell)this.transform.parent.GetComponent(typeof(ControlCardFreecell));
-					if (childscript.mycolor != this.mycolor && childscript.mynumber == this.mynumber + 1)
+					parentscript = (ControlCardFreecell)this.transform.parent.GetComponent(typeof(ControlCardFreecell));
+					if (parentscript.mycolor != this.mycolor && parentscript.mynumber == this.mynumber + 1)
 					{
-						childscript.thelast = true;
+						parentscript.thelast = true;
 					}
 				}
 			}
@@ -417,12 +417,12 @@ public class ControlCardFreecell : MonoBehaviour
 		yield return null;
 		if (this.parents.length > 0)
 		{
-			object TpTemp;
-			if (!((TpTemp = this.parents.Pop()) is UnityEngine.Transform))
+			object savedparent;
+			if (!((savedparent = this.parents.Pop()) is UnityEngine.Transform))
 			{
-				TpTemp = Boo.Lang.Runtime.RuntimeServices.Coerce(TpTemp, typeof(UnityEngine.Transform));
+				savedparent = Boo.Lang.Runtime.RuntimeServices.Coerce(savedparent, typeof(UnityEngine.Transform));
 			}
-			this.transform.parent = (UnityEngine.Transform)TpTemp;
+			this.transform.parent = (UnityEngine.Transform)savedparent;
 			this.thelast = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thelasts.Pop());
 			this.thebase = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thebases.Pop());
 			this.helper = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.helpers.Pop());

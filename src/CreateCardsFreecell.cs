@@ -170,11 +170,11 @@ public partial class CreateCardsFreecell : MonoBehaviour
         }
         if (checkgame && !finished)
         {
-            int num1= base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-            int num2= base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-            int num3= base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-            int num4= base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
-            if (((num1 > 13) && (num2 > 13)) && ((num3 > 13) && (num4 > 13)))
+            int base1count= base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+            int base2count= base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+            int base3count= base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+            int base4count= base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+            if (((base1count > 13) && (base2count > 13)) && ((base3count > 13) && (base4count > 13)))
             {
                 finished= true;
                 GetComponent<AudioSource>().clip = finish;
@@ -236,8 +236,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
             if (elasticCounter > 0)
             {
                 GetComponent<AudioSource>().clip = undosound;
-                float un= ((float) elasticCounter) * 0.01f;
-                GetComponent<AudioSource>().pitch = 1 + un;
+                GetComponent<AudioSource>().pitch = 1 + elasticCounter * 0.01f;
                 GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
                 GetComponent<AudioSource>().Play();
                 elasticCounter--;
@@ -261,14 +260,14 @@ public partial class CreateCardsFreecell : MonoBehaviour
 
     public virtual void AutoPlay ()
     {
-        int num1= base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-        int num2= base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-        int num3= base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-        int num4= base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+        int base1count= base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+        int base2count= base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+        int base3count= base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+        int base4count= base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
         for (int k= 0; k < 52; k++)
         {
             ControlCardFreecell freecell= (ControlCardFreecell) CardsArray[k].card.GetComponent(typeof(ControlCardFreecell));
-            if (((CardsArray[k].number == num1) && (CardsArray[k].suite == 1)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
+            if (((CardsArray[k].number == base1count) && (CardsArray[k].suite == 1)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
             {
                 if (Application.loadedLevelName == "Game")
                 {
@@ -277,7 +276,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
                 StartCoroutine(DelayedAutoPlay());
                 break;
             }
-            if (((CardsArray[k].number == num2) && (CardsArray[k].suite == 2)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
+            if (((CardsArray[k].number == base2count) && (CardsArray[k].suite == 2)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
             {
                 if (Application.loadedLevelName == "Game")
                 {
@@ -286,7 +285,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
                 StartCoroutine(DelayedAutoPlay());
                 break;
             }
-            if (((CardsArray[k].number == num3) && (CardsArray[k].suite == 3)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
+            if (((CardsArray[k].number == base3count) && (CardsArray[k].suite == 3)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
             {
                 if (Application.loadedLevelName == "Game")
                 {
@@ -295,7 +294,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
                 StartCoroutine(DelayedAutoPlay());
                 break;
             }
-            if (((CardsArray[k].number == num4) && (CardsArray[k].suite == 4)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
+            if (((CardsArray[k].number == base4count) && (CardsArray[k].suite == 4)) && (freecell.thelast && (CardsArray[k].card.transform.childCount == 0)))
             {
                 if (Application.loadedLevelName == "Game")
                 {

@@ -191,10 +191,10 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		// shown again, with Start rerun, on return.
 		if ((prevlevel != Application.loadedLevelName && Application.loadedLevelName != "Game")) {
 			for (int x = 0;x < 52; x++) {
-				if ((bool)CardsArray[x].card) CardsArray[x].card.SetActive(false);
+				if (CardsArray[x].card) CardsArray[x].card.SetActive(false);
 			}
 			for (int y = 0;y < 12; y++) {
-				if ((bool)(UnityEngine.Object)BasesArray[y]) BasesArray[y].SetActive(false);
+				if (BasesArray[y]) BasesArray[y].SetActive(false);
 			}
 		}
 		if ((prevlevel != Application.loadedLevelName && Application.loadedLevelName == "Game")) {
@@ -266,8 +266,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.RightControl);
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.LeftCommand);
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.RightCommand);
-		bool ctrlkey = ctrl;
-		if ((!finished && !dealing && Application.loadedLevelName == "Game" && !ControlCardKlondike.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && ctrlkey == true)))) {
+		if ((!finished && !dealing && Application.loadedLevelName == "Game" && !ControlCardKlondike.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && ctrl == true)))) {
 			if (MovesArray.length > 0) {
 				object thelay = MovesArray.Pop();
 				// A true entry records a deal from the stock. Any other entry records a card move,
@@ -276,8 +275,8 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					// With no waste cards and an empty HelperArray, the last deal was a recycle.
 					// Popping the whole deck back into HelperArray reverses that recycle's order.
 					if ((HelperArray.length == 0 && card1 == null && card2 == null && card3 == null)) {
-						int hell = DeckArray.length;
-						for (int x = 0;x < hell; x++) {
+						int decklength = DeckArray.length;
+						for (int x = 0;x < decklength; x++) {
 							HelperArray.Push(DeckArray.Pop());
 						}
 					}
@@ -336,8 +335,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				GetComponent<AudioSource>().clip = undosound;
 				// The undo pitch rises with the history still left. With 30 moves remaining it is
 				// 1.3; with none it is 1.0.
-				float undotemp = MovesArray.length * 0.01f;
-				GetComponent<AudioSource>().pitch = 1 + undotemp;
+				GetComponent<AudioSource>().pitch = 1 + MovesArray.length * 0.01f;
 				GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 				GetComponent<AudioSource>().Play();
 			}

@@ -374,29 +374,26 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			// the newer cards parented to it.
 			card1.card.transform.DetachChildren();
 			// Older waste cards are lowered by 4 so the next three dealt cards lie above them.
-			float temp = card1.card.transform.position.y - 4;
-			Vector3 temp2 = card1.card.transform.position;
-			temp2.y = temp;
-			card1.card.transform.position = temp2;
+			Vector3 lowered = card1.card.transform.position;
+			lowered.y = card1.card.transform.position.y - 4;
+			card1.card.transform.position = lowered;
 			card1 = null;
 		}
 		if ((card2 != null && card2.card.layer == 11)) {
 			HelperArray.Push(card2);
 			card2.card.transform.parent = transform;
 			card2.card.transform.DetachChildren();
-			float temp = card2.card.transform.position.y - 4;
-			Vector3 temp2 = card2.card.transform.position;
-			temp2.y = temp;
-			card2.card.transform.position = temp2;
+			Vector3 lowered = card2.card.transform.position;
+			lowered.y = card2.card.transform.position.y - 4;
+			card2.card.transform.position = lowered;
 			card2 = null;
 		}
 		if ((card3 != null && card3.card.layer == 11)) {
 			HelperArray.Push(card3);
 			card3.card.transform.parent = transform;
-			float temp = card3.card.transform.position.y - 4;
-			Vector3 temp2 = card3.card.transform.position;
-			temp2.y = temp;
-			card3.card.transform.position = temp2;
+			Vector3 lowered = card3.card.transform.position;
+			lowered.y = card3.card.transform.position.y - 4;
+			card3.card.transform.position = lowered;
 			card3 = null;
 		}
 		// When the stock is empty, the waste is turned back into the stock. Popping HelperArray
@@ -417,18 +414,16 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				((CardClass)DeckArray[x]).card.transform.parent = transform;
 				((CardClass)DeckArray[x]).card.transform.DetachChildren();
 				((CardClass)DeckArray[x]).card.transform.position = new Vector3(20.45f - 3 * spacing, (float)x * 0.025f + 0.025f, 20 - offy);
-				int temp1 = 90;
-				Quaternion temp2 = ((CardClass)DeckArray[x]).card.transform.rotation;
-				Vector3 temp3 = temp2.eulerAngles;
-				temp3.x = temp1;
-				temp2.eulerAngles = temp3;
-				((CardClass)DeckArray[x]).card.transform.rotation = temp2;
-				int temp4 = 0;
-				Quaternion temp5 = ((CardClass)DeckArray[x]).card.transform.rotation;
-				Vector3 temp6 = temp5.eulerAngles;
-				temp6.y = temp4;
-				temp5.eulerAngles = temp6;
-				((CardClass)DeckArray[x]).card.transform.rotation = temp5;
+				Quaternion turned = ((CardClass)DeckArray[x]).card.transform.rotation;
+				Vector3 angles = turned.eulerAngles;
+				angles.x = 90;
+				turned.eulerAngles = angles;
+				((CardClass)DeckArray[x]).card.transform.rotation = turned;
+				Quaternion levelled = ((CardClass)DeckArray[x]).card.transform.rotation;
+				Vector3 levelledangles = levelled.eulerAngles;
+				levelledangles.y = 0;
+				levelled.eulerAngles = levelledangles;
+				((CardClass)DeckArray[x]).card.transform.rotation = levelled;
 				((CardClass)DeckArray[x]).card.SendMessage("MakeHelper",false);
 				((CardClass)DeckArray[x]).card.SendMessage("MakePlaying",false);
 				((CardClass)DeckArray[x]).card.SendMessage("MakeLast",false);
@@ -440,10 +435,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				object theobj1 = DeckArray.Pop();
 				if (!(theobj1 is CardClass)) theobj1 = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1, typeof(CardClass));
 				card1 = (CardClass)theobj1;
-				float temp = 1.5f;
-				Vector3 temp2 = card1.card.transform.position;
-				temp2.y = temp;
-				card1.card.transform.position = temp2;
+				Vector3 lifted = card1.card.transform.position;
+				lifted.y = 1.5f;
+				card1.card.transform.position = lifted;
 				// With spacing 2.2 and offy 1, the three waste slots sit at x 16.05, 17.15 and
 				// 18.25, all at z 19.
 				card1.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 1, 1.5f, 20 - offy));
@@ -462,10 +456,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					object theobj1x = DeckArray.Pop();
 					if (!(theobj1x is CardClass)) theobj1x = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1x, typeof(CardClass));
 					card2 = (CardClass)theobj1x;
-					float temp = 2;
-					Vector3 temp2 = card2.card.transform.position;
-					temp2.y = temp;
-					card2.card.transform.position = temp2;
+					Vector3 lifted = card2.card.transform.position;
+					lifted.y = 2;
+					card2.card.transform.position = lifted;
 					card2.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 1.5f, 2, 20 - offy));
 					card2.card.SendMessage("FlipCard");
 					card2.card.SendMessage("MakeHelper",true);
@@ -482,10 +475,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					object theobj1x = DeckArray.Pop();
 					if (!(theobj1x is CardClass)) theobj1x = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1x, typeof(CardClass));
 					card3 = (CardClass)theobj1x;
-					float temp = 2.5f;
-					Vector3 temp2 = card3.card.transform.position;
-					temp2.y = temp;
-					card3.card.transform.position = temp2;
+					Vector3 lifted = card3.card.transform.position;
+					lifted.y = 2.5f;
+					card3.card.transform.position = lifted;
 					card3.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 2, 2.5f, 20 - offy));
 					card3.card.SendMessage("FlipCard");
 					card3.card.SendMessage("MakeHelper",true);

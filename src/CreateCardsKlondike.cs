@@ -99,24 +99,23 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			int xx = 0;
 			for (x = 0;x < 52; x++) {
 				e = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mynumber + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mysuite + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mycolor + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mynumber + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mysuite + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mycolor + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thelast) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.flipable) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thebase) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.playing) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.helper) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)CardsArray[x].card.layer + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + CardsArray[x].card.layer + ",";
 				// Positions and angles keep two decimals; 3.14159 is saved as 3.14.
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.x) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.y) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.z) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.x) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.y) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.z) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.x) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.y) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.z) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.x) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.y) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.z) + ",";
 				string tempparent = "N";
-				xx = 0;
 				for (xx = 0;xx < 12; xx++) {
 					// The parent tag is "B" plus a base index from 0 to 11, else "C" plus a card
 					// index, else "N" when the parent is neither.
@@ -130,34 +129,31 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				GUISettingss.savedGame = GUISettingss.savedGame + tempparent;
 				GUISettingss.savedGame = GUISettingss.savedGame + "|";
 			}
-			int temp = -1;
-			xx = 0;
+			int wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card1 != null) {
-					if (card1.card == CardsArray[xx].card) temp = xx;
+					if (card1.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
-			temp = -1;
-			xx = 0;
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
+			wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card2 != null) {
-					if (card2.card == CardsArray[xx].card) temp = xx;
+					if (card2.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
-			temp = -1;
-			xx = 0;
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
+			wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card3 != null) {
-					if (card3.card == CardsArray[xx].card) temp = xx;
+					if (card3.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
 			for (x = 0;x < DeckArray.length; x++) {
 				for (xx = 0;xx < 52; xx++) {
 					if (((CardClass)DeckArray[x]).card == CardsArray[xx].card) {
-						GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)xx + "|";
+						GUISettingss.savedGame = GUISettingss.savedGame + xx + "|";
 						break;
 					}
 				}

@@ -472,8 +472,7 @@ public class ControlCardSpider : MonoBehaviour {
 					
 						//if it does not travel very far it remanins in place
 						if((originalyposition-transform.position).magnitude>2.5f){
-							var destpos2=originalyposition;
-							StartCoroutine(MoveCard(destpos2));
+							StartCoroutine(MoveCard(originalyposition));
 						}else{
 							transform.position=originalyposition;
 							transform.rotation=originalrotation;

@@ -54,7 +54,7 @@ public partial class CreateCardsSpider : MonoBehaviour {
 		}
 		
 	public virtual void  SaveGame (){
-		ControlCardSpider cardScript = null as ControlCardSpider;
+		ControlCardSpider cardScript = null;
 		GUISettingss.savedGame = string.Empty;
 		if (finished){
 			PlayerPrefs.SetString ("SavedGame", GUISettingss.savedGame);
@@ -178,21 +178,20 @@ public partial class CreateCardsSpider : MonoBehaviour {
 			}
 		}
 		
-		bool iii = Input.GetKey(KeyCode.LeftControl);
-		if (!iii) { iii = Input.GetKey(KeyCode.RightControl); }
-		if (!iii) { iii = Input.GetKey(KeyCode.RightApple); }
-		if (!iii) { iii = Input.GetKey(KeyCode.LeftCommand); }
+		bool ctrl = Input.GetKey(KeyCode.LeftControl);
+		if (!ctrl) { ctrl = Input.GetKey(KeyCode.RightControl); }
+		if (!ctrl) { ctrl = Input.GetKey(KeyCode.RightApple); }
+		if (!ctrl) { ctrl = Input.GetKey(KeyCode.LeftCommand); }
 
 		//Undo
 		if (!finished && !dealing){
-			if ((CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && iii == true)) && Application.loadedLevelName == "Game" && !ControlCardSpider.grabbing && !GameController.animating)
+			if ((CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && ctrl == true)) && Application.loadedLevelName == "Game" && !ControlCardSpider.grabbing && !GameController.animating)
 			if (MovesArray.length > 0) { object undomove = MovesArray.Pop();
 				if (Boo.Lang.Runtime.RuntimeServices.ToBool(undomove) == true)
 				for (int deck = 0; deck < 10; deck++) { if (HelperArray.length > 0) DeckArray.Push(HelperArray.Pop()); }
 
 				GetComponent<AudioSource>().clip = undosound;
-				float r = MovesArray.length * 0.01f;
-	    	    GetComponent<AudioSource>().pitch = 1.0f + r;
+	    	    GetComponent<AudioSource>().pitch = 1.0f + MovesArray.length * 0.01f;
 		    	GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 	   			GetComponent<AudioSource>().Play();}
 		
@@ -220,8 +219,7 @@ public partial class CreateCardsSpider : MonoBehaviour {
 				CardClass card = DeckArray.Pop() as CardClass;
 				HelperArray.Push (card);
 
-				float wey;
-				card.card.transform.position = new Vector3(card.card.transform.position.x, wey = 2, card.card.transform.position.z);
+				card.card.transform.position = new Vector3(card.card.transform.position.x, 2, card.card.transform.position.z);
 
 				card.card.SendMessage ("MoveCard", new Vector3(targetloc.x, 1.5f, targetloc.z));
 				card.card.SendMessage ("FlipCard");

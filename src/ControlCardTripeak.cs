@@ -221,7 +221,7 @@ public class ControlCardTripeak : MonoBehaviour
 							// Snaps a settled child card back over its parent on x and z when
 							// physics has pushed it more than 0.002 away, so stacks stay aligned.
 							// It is skipped while dragging, dropping or animating.
-							if ((bool)this.transform.parent)
+							if (this.transform.parent)
 							{
 								if (this.transform.parent.name == "Card Tripeak(Clone)")
 								{
@@ -229,11 +229,9 @@ public class ControlCardTripeak : MonoBehaviour
 									{
 										if (this.transform.position.x - this.transform.parent.position.x > 0.002f || !(this.transform.position.x - this.transform.parent.position.x >= -0.002f))
 										{
-											float parentX;
 											Vector3 snappedX;
-											parentX = this.transform.parent.position.x;
 											snappedX = this.transform.position;
-											snappedX.x = parentX;
+											snappedX.x = this.transform.parent.position.x;
 											this.transform.position = snappedX;
 										}
 									}
@@ -241,11 +239,9 @@ public class ControlCardTripeak : MonoBehaviour
 									{
 										if (this.transform.position.z - this.transform.parent.position.z > 0.002f || !(this.transform.position.z - this.transform.parent.position.z >= -0.002f))
 										{
-											float parentZ;
 											Vector3 snappedZ;
-											parentZ = this.transform.parent.position.z;
 											snappedZ = this.transform.position;
-											snappedZ.z = parentZ;
+											snappedZ.z = this.transform.parent.position.z;
 											this.transform.position = snappedZ;
 										}
 									}
@@ -280,7 +276,7 @@ public class ControlCardTripeak : MonoBehaviour
 		{
 			if (this.thebase)
 			{
-				if ((bool)this.transform.parent)
+				if (this.transform.parent)
 				{
 					if (!CreateCardsTripeak.finished)
 					{
@@ -289,11 +285,9 @@ public class ControlCardTripeak : MonoBehaviour
 						// slide or tip.
 						if (!(this.transform.position.y - this.transform.parent.position.y >= 0.025f) && !this.GetComponent<Rigidbody>().isKinematic)
 						{
-							float restY;
 							Vector3 restPosition;
-							restY = this.transform.parent.position.y + 0.0238f;
 							restPosition = this.transform.position;
-							restPosition.y = restY;
+							restPosition.y = this.transform.parent.position.y + 0.0238f;
 							this.transform.position = restPosition;
 							this.GetComponent<Rigidbody>().velocity = Vector3.zero;
 							this.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
@@ -435,10 +429,10 @@ public class ControlCardTripeak : MonoBehaviour
 									float depth;
 									// Moves the drag plane in depth as the pointer moves
 									// vertically, scaled by cos/sin of the camera pitch (degrees
-									// times 0.017453292 gives radians), so the card tracks the
+									// times Mathf.Deg2Rad gives radians), so the card tracks the
 									// pointer on a tilted board. Example: at 45 degrees the ratio
 									// is 1, so 100 pixels up adds 3 units of depth.
-									depth = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.017453292f) / Mathf.Sin(CameraControl.y * 0.017453292f);
+									depth = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 									this.offset = this.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, depth));
 									ControlCardTripeak.thenumber = this.mynumber;
 									ControlCardTripeak.thesuite = this.mysuite;
@@ -472,7 +466,7 @@ public class ControlCardTripeak : MonoBehaviour
 		if (this.grabbed && !GameController.animating)
 		{
 			float depth;
-			depth = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.017453292f) / Mathf.Sin(CameraControl.y * 0.017453292f);
+			depth = this.screenSpace.z + (Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 			Vector3 mousePoint;
 			mousePoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, depth);
 			Vector3 target;
@@ -537,11 +531,11 @@ public class ControlCardTripeak : MonoBehaviour
 					{
 						this.transform.position = this.originalyposition;
 					}
-					int num;
-					num = 0;
-					for (; num < 52; num++)
+					int cardIndex;
+					cardIndex = 0;
+					for (; cardIndex < 52; cardIndex++)
 					{
-						CreateCardsTripeak.CardsArray[num].card.SendMessage("PopAllPiles");
+						CreateCardsTripeak.CardsArray[cardIndex].card.SendMessage("PopAllPiles");
 					}
 					CreateCardsTripeak.MovesArray.Pop();
 				}

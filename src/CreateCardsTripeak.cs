@@ -41,7 +41,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 	public static GameObject base1;
 	public virtual void Awake()
 	{
-		UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this);
+		UnityEngine.Object.DontDestroyOnLoad(this);
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
 			isMobile = true;
@@ -173,8 +173,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 	public virtual float RoundTwo(float num)
 	{
 		// Keeps two decimals to shorten the save string, e.g. 3.14159 becomes 3.14.
-		float result = Mathf.Round(num * 100) / 100;
-		return result;
+		return Mathf.Round(num * 100) / 100;
 	}
 	
 	public virtual void Update()
@@ -209,7 +208,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 		{
 			// The count includes base1's own Transform, so with the 52 cards split between the
 			// pile tree and the deck the sum first exceeds 52 when every card left the board.
-			int cont = Extensions.get_length(base1.GetComponentsInChildren(typeof(Transform)));
+			int cont = base1.GetComponentsInChildren(typeof(Transform)).Length;
 			if (cont + DeckArray.length > 52)
 			{
 				finished = true;
@@ -329,16 +328,14 @@ public partial class CreateCardsTripeak : MonoBehaviour
 			UnityEngine.Component[] transformes;
 			transformes = base1.GetComponentsInChildren(typeof(Transform));
 			int i = 0;
-			UnityEngine.Component[] tempArray = transformes;
-			int NUM = tempArray.Length;
 			// The last leaf Transform found under base1 is taken as the pile top; with an empty
 			// pile the base itself is the target.
-			while (i < NUM)
+			while (i < transformes.Length)
 			{
-				if (((Transform)tempArray[i]).childCount == 0)
+				if (((Transform)transformes[i]).childCount == 0)
 				{
-					targetcard = (Transform)tempArray[i];
-					targetloc = ((Transform)tempArray[i]).position;
+					targetcard = (Transform)transformes[i];
+					targetloc = ((Transform)transformes[i]).position;
 				}
 				i++;
 			}
@@ -364,7 +361,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 		}
 		if (GUISettingss.autoplay) StartCoroutine(StartAutoPlay());
 		// dealing stays true for a second, blocking undo and a new deal meanwhile.
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1f);
 		dealing = false;
 	}
 	
@@ -413,7 +410,7 @@ public partial class CreateCardsTripeak : MonoBehaviour
 			var contcard = (ControlCardTripeak) CardsArray[i].card.GetComponent(typeof(ControlCardTripeak));
 			// Autoplay starts only from a playing top card numbered 13 whose subtree holds 13
 			// rigidbodies, meaning the whole run is stacked under it.
-			if (CardsArray[i].number == 13 && contcard.thelast && contcard.playing && Extensions.get_length(CardsArray[i].card.GetComponentsInChildren(typeof(Rigidbody))) == 13)
+			if (CardsArray[i].number == 13 && contcard.thelast && contcard.playing && CardsArray[i].card.GetComponentsInChildren(typeof(Rigidbody)).Length == 13)
 			{
 				if (Application.loadedLevelName == "Game") CardsArray[i].card.SendMessage("TryAutoPlay");
 				// Retries next frame; the loop stops once no card meets the condition.

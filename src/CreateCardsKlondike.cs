@@ -204,14 +204,14 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		}
 		prevlevel = Application.loadedLevelName;
 		if ((checkgame && !finished)) {
-			int h1 = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h2 = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h3 = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h4 = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base1count = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base2count = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base3count = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base4count = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			// Each base counts its own Rigidbody as well as those of the cards under it, so a full
 			// foundation reads 14. Above 13 on all four bases means all 52 cards are on the
 			// foundations.
-			if ((h1 > 13 && h2 > 13 && h3 > 13 && h4 > 13)) {
+			if ((base1count > 13 && base2count > 13 && base3count > 13 && base4count > 13)) {
 				finished = true;
 				GetComponent<AudioSource>().clip = finish;
 				GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f,1.2f);
@@ -506,16 +506,16 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 	}
 
 	public virtual void AutoPlay() {
-		int h1 = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h2 = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h3 = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h4 = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base1count = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base2count = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base3count = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base4count = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
 		for (int x = 0;x < 52; x++) {
 			ControlCardKlondike tempcard = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
 			// The next card a foundation accepts has the number equal to that base's Rigidbody
 			// count. An empty base reads 1 and takes the ace; a base holding ace to 4 reads 5 and
 			// takes the 5. Suits 1 to 4 map to base1 to base4.
-			if ((CardsArray[x].number == h1 && CardsArray[x].suite == 1 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base1count && CardsArray[x].suite == 1 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				// A card in the stock or waste pile can only go up if it is one of the three
 				// face-up cards. Other cards must be the last of their column with nothing on top
 				// (childCount 0).
@@ -529,7 +529,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h2 && CardsArray[x].suite == 2 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base2count && CardsArray[x].suite == 2 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");
@@ -538,7 +538,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h3 && CardsArray[x].suite == 3 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base3count && CardsArray[x].suite == 3 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");
@@ -547,7 +547,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h4 && CardsArray[x].suite == 4 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base4count && CardsArray[x].suite == 4 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");

@@ -212,9 +212,9 @@ public void  Update (){
 		// If the parent card forms a valid descending, alternating run with this one, the parent
 		// is marked last too. This lets the whole run be picked up.
 		if(thelast && playing && !thebase && !helper && transform.parent && transform.parent.name == "Card Klondike(Clone)"){
-			ControlCardKlondike tempscript = (ControlCardKlondike)transform.parent.GetComponent(typeof(ControlCardKlondike));
-			if(tempscript.mycolor != mycolor && tempscript.mynumber == mynumber+1 && !tempscript.flipable)
-				tempscript.thelast = true;
+			ControlCardKlondike parentscript = (ControlCardKlondike)transform.parent.GetComponent(typeof(ControlCardKlondike));
+			if(parentscript.mycolor != mycolor && parentscript.mynumber == mynumber+1 && !parentscript.flipable)
+				parentscript.thelast = true;
 		}
 
 		if(!CreateCardsKlondike.finished &&
@@ -279,8 +279,8 @@ public void  Update (){
 		if(thechilds.Length > 1){
 			Component[] thebodies = GetComponentsInChildren(typeof(Rigidbody));
 			foreach(Component rigs in thebodies ){
-				ControlCardKlondike temscriptd = (ControlCardKlondike)((Rigidbody)rigs).gameObject.GetComponent("ControlCardKlondike");
-				if(!temscriptd.thelast)
+				ControlCardKlondike cardscript = (ControlCardKlondike)((Rigidbody)rigs).gameObject.GetComponent("ControlCardKlondike");
+				if(!cardscript.thelast)
 					((Rigidbody)rigs).isKinematic = true;
 			}
 		}

@@ -132,8 +132,8 @@ public partial class CreateCardsSpider : MonoBehaviour {
 		prevlevel = Application.loadedLevelName;
 
 		emptybases = 0;
-		for (int base9 = 4; base9 < 18; base9++) {
-			if (BasesArray [base9].GetComponentsInChildren (typeof(Rigidbody)) .Length == 1) emptybases++;
+		for (int baseIndex = 4; baseIndex < 18; baseIndex++) {
+			if (BasesArray [baseIndex].GetComponentsInChildren (typeof(Rigidbody)) .Length == 1) emptybases++;
 		}
 		if (checkgame && !finished) {
 			if( (base1.GetComponentsInChildren (typeof(Rigidbody)) .Length > 13) && 

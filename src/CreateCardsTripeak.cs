@@ -108,30 +108,30 @@ public partial class CreateCardsTripeak : MonoBehaviour
 				}
 			}
 			GUISettingss.savedGame = GUISettingss.savedGame + thefather + ",";
-			string leftson = "N";
+			string sontag = "N";
 			if (mycont.leftson)
 			{
 				for (int n = 0; n < 52; n++)
 				{
 					if (mycont.leftson == CardsArray[n].card)
 					{
-						leftson = "L" + n;
+						sontag = "L" + n;
 					}
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + leftson + ",";
-			leftson = "N";
+			GUISettingss.savedGame = GUISettingss.savedGame + sontag + ",";
+			sontag = "N";
 			if (mycont.rightson)
 			{
 				for (int n = 0; n < 52; n++)
 				{
 					if (mycont.rightson == CardsArray[n].card)
 					{
-						leftson = "R" + n;
+						sontag = "R" + n;
 					}
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + leftson + ",";
+			GUISettingss.savedGame = GUISettingss.savedGame + sontag + ",";
 			GUISettingss.savedGame = GUISettingss.savedGame + "|";
 		}
 		// Deck entries are stored as indices into CardsArray, not as card data, so CardsArray

@@ -133,7 +133,7 @@ public class ControlCardFreecell : MonoBehaviour
 		// noalpha values 3 and 5 pick the themes whose bump map is removed while a card is
 		// highlighted, then restored afterwards.
 		int noalpha = GUISettingss.selectionSet + 1;
-		ControlCardFreecell childscript;
+		ControlCardFreecell parentscript;
 		if (!GameController.animating)
 		{
 			if (ControlCardFreecell.thenumber != 0)
@@ -148,7 +148,7 @@ public class ControlCardFreecell : MonoBehaviour
 				}
 				// dragcount counts the Rigidbodies in the dragged stack, including the top card,
 				// so moving one card gives 1.
-				ControlCardFreecell.dragcount = global::UnityScript.Lang.Extensions.get_length(ControlCardFreecell.thecard.GetComponentsInChildren(typeof(Rigidbody)));
+				ControlCardFreecell.dragcount = ControlCardFreecell.thecard.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			}
 			if (this.thelast && !(this.thebase || this.helper))
 			{
@@ -277,12 +277,12 @@ public class ControlCardFreecell : MonoBehaviour
 			{
 				// When a valid alternating sequence is exposed, the card below is marked last as
 				// well, so the whole run can be picked up.
-				if ((bool)this.transform.parent && this.transform.parent.name == "Card Freecell(Clone)")
+				if (this.transform.parent && this.transform.parent.name == "Card Freecell(Clone)")
 				{
-					childscript = (ControlCardFreecell)this.transform.parent.GetComponent(typeof(ControlCardFreecell));
-					if (childscript.mycolor != this.mycolor && childscript.mynumber == this.mynumber + 1)
+					parentscript = (ControlCardFreecell)this.transform.parent.GetComponent(typeof(ControlCardFreecell));
+					if (parentscript.mycolor != this.mycolor && parentscript.mynumber == this.mynumber + 1)
 					{
-						childscript.thelast = true;
+						parentscript.thelast = true;
 					}
 				}
 			}
@@ -296,78 +296,78 @@ public class ControlCardFreecell : MonoBehaviour
 				}
 			}
 		}
-		// Column tidying for empty-column bases. It finds the nearest z (cardmax, starting at 15)
-		// and the highest local y (cardmin, starting at -5) among the stacked cards, then shifts
-		// every card 0.01 in z per frame and levels them to cardmin.
+		// Column tidying for empty-column bases. It finds the nearest z (nearestz, starting at 15)
+		// and the highest local y (highesty, starting at -5) among the stacked cards, then shifts
+		// every card 0.01 in z per frame and levels them to highesty.
 		if (ControlCardFreecell.checklenght && ControlCardFreecell.thenumber == 0 && !GameController.animating && !this.droping && this.thebase && this.mycolor == 3)
 		{
 			Component[] columncards = this.GetComponentsInChildren(typeof(UnityEngine.Transform));
-			float cardmax = 15.0f;
-			float cardmin = -5.0f;
+			float nearestz = 15.0f;
+			float highesty = -5.0f;
 			foreach (var ccard in columncards)
 			{
-				var tempn1 = (UnityEngine.Transform)ccard;
-				var cardparent = tempn1.parent;
+				var cardtransform = (UnityEngine.Transform)ccard;
+				var cardparent = cardtransform.parent;
 				if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 				{
-					if (tempn1.position.z < cardmax)
+					if (cardtransform.position.z < nearestz)
 					{
-						cardmax = tempn1.position.z;
+						nearestz = cardtransform.position.z;
 					}
 				}
 				if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 				{
-					if (tempn1.localPosition.y > cardmin)
+					if (cardtransform.localPosition.y > highesty)
 					{
-						cardmin = tempn1.localPosition.y;
+						highesty = cardtransform.localPosition.y;
 					}
 				}
 			}
 			// Below 9 the column is moved back (+z); above 9.5 it is moved forward. The 9 to 9.5
 			// band is a dead zone, so the shifting stops.
-			if (cardmax < 9)
+			if (nearestz < 9)
 			{
 				foreach (var ccard in columncards)
 				{
-					var tempn1e = (UnityEngine.Transform)ccard;
-					var nametemp2 = tempn1e.parent;
-					if (nametemp2 != null && nametemp2.name == "Card Freecell(Clone)")
+					var cardtransform = (UnityEngine.Transform)ccard;
+					var cardparent = cardtransform.parent;
+					if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 					{
-						UnityEngine.Vector3 localpos = tempn1e.localPosition;
-						localpos.y = cardmin;
-						tempn1e.localPosition = localpos;
-						UnityEngine.Vector3 worldpos = tempn1e.position;
-						worldpos.z = tempn1e.position.z + 0.01f;
-						tempn1e.position = worldpos;
+						UnityEngine.Vector3 localpos = cardtransform.localPosition;
+						localpos.y = highesty;
+						cardtransform.localPosition = localpos;
+						UnityEngine.Vector3 worldpos = cardtransform.position;
+						worldpos.z = cardtransform.position.z + 0.01f;
+						cardtransform.position = worldpos;
 					}
 				}
 			}
-			if (cardmax > 9.5f)
+			if (nearestz > 9.5f)
 			{
 				foreach (var ccard in columncards)
 				{
-					var tempn1e = (UnityEngine.Transform)ccard;
-					var nametemp2 = tempn1e.parent;
-					if (nametemp2 != null && nametemp2.name == "Card Freecell(Clone)")
+					var cardtransform = (UnityEngine.Transform)ccard;
+					var cardparent = cardtransform.parent;
+					if (cardparent != null && cardparent.name == "Card Freecell(Clone)")
 					{
-						UnityEngine.Vector3 localpos = tempn1e.localPosition;
-						localpos.y = cardmin;
-						tempn1e.localPosition = localpos;
-						UnityEngine.Vector3 worldpos = tempn1e.position;
-						worldpos.z = tempn1e.position.z - 0.01f;
-						tempn1e.position = worldpos;
+						UnityEngine.Vector3 localpos = cardtransform.localPosition;
+						localpos.y = highesty;
+						cardtransform.localPosition = localpos;
+						UnityEngine.Vector3 worldpos = cardtransform.position;
+						worldpos.z = cardtransform.position.z - 0.01f;
+						cardtransform.position = worldpos;
 						// Keeps each card's local height no lower than -0.833 while the column is
 						// pulled forward.
-						if (tempn1e.localPosition.y < -0.833f)
+						if (cardtransform.localPosition.y < -0.833f)
 						{
-							UnityEngine.Vector3 clampedpos = tempn1e.localPosition;
+							UnityEngine.Vector3 clampedpos = cardtransform.localPosition;
 							clampedpos.y = -0.833f;
-							tempn1e.localPosition = clampedpos;
+							cardtransform.localPosition = clampedpos;
 						}
 					}
 				}
 			}
-			if (global::UnityScript.Lang.Extensions.get_length(columncards) > 1)
+			if (columncards.Length > 1)
 			{
 				// Cards that are covered become kinematic so the physics engine leaves a settled
 				// column alone.
@@ -417,12 +417,12 @@ public class ControlCardFreecell : MonoBehaviour
 		yield return null;
 		if (this.parents.length > 0)
 		{
-			object TpTemp;
-			if (!((TpTemp = this.parents.Pop()) is UnityEngine.Transform))
+			object savedparent;
+			if (!((savedparent = this.parents.Pop()) is UnityEngine.Transform))
 			{
-				TpTemp = Boo.Lang.Runtime.RuntimeServices.Coerce(TpTemp, typeof(UnityEngine.Transform));
+				savedparent = Boo.Lang.Runtime.RuntimeServices.Coerce(savedparent, typeof(UnityEngine.Transform));
 			}
-			this.transform.parent = (UnityEngine.Transform)TpTemp;
+			this.transform.parent = (UnityEngine.Transform)savedparent;
 			this.thelast = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thelasts.Pop());
 			this.thebase = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.thebases.Pop());
 			this.helper = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(this.helpers.Pop());
@@ -487,7 +487,7 @@ public class ControlCardFreecell : MonoBehaviour
 						// Depth correction for the tilted camera: the vertical mouse offset is
 						// scaled by cot of the camera pitch (CameraControl.y, in degrees, turned
 						// to radians). At 45° cot is 1, so 100 pixels give a depth change of 3.
-						float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.0174532924f) / Mathf.Sin(CameraControl.y * 0.0174532924f);
+						float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 						this.offset = this.transform.position - Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y, wantedzpos));
 						ControlCardFreecell.thenumber = this.mynumber;
 						ControlCardFreecell.thesuite = this.mysuite;
@@ -518,7 +518,7 @@ public class ControlCardFreecell : MonoBehaviour
 		{
 			if (!GameController.animating)
 			{
-				float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * 0.0174532924f) / Mathf.Sin(CameraControl.y * 0.0174532924f);
+				float wantedzpos = this.screenSpace.z + (UnityEngine.Input.mousePosition.y - this.screenSpace.y) * 0.03f * Mathf.Cos(CameraControl.y * Mathf.Deg2Rad) / Mathf.Sin(CameraControl.y * Mathf.Deg2Rad);
 				UnityEngine.Vector3 curScreenSpace = new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y, wantedzpos);
 				UnityEngine.Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenSpace) + this.offset;
 				UnityEngine.Vector3 dragpos = this.transform.position;
@@ -680,9 +680,9 @@ public class ControlCardFreecell : MonoBehaviour
 		CreateCardsFreecell.movescounter++;
 		CreateCardsFreecell.elasticCounter++;
 		// A win check is raised one second after the move. Tidying stops two seconds later.
-		yield return new WaitForSeconds((float)1.0);
+		yield return new WaitForSeconds(1.0f);
 		CreateCardsFreecell.checkgame = true;
-		yield return new WaitForSeconds((float)2.0);
+		yield return new WaitForSeconds(2.0f);
 		ControlCardFreecell.checklenght = false;
 	}
 

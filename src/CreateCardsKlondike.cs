@@ -99,24 +99,23 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			int xx = 0;
 			for (x = 0;x < 52; x++) {
 				e = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mynumber + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mysuite + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)e.mycolor + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mynumber + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mysuite + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + e.mycolor + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thelast) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.flipable) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thebase) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.playing) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.helper) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)CardsArray[x].card.layer + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + CardsArray[x].card.layer + ",";
 				// Positions and angles keep two decimals; 3.14159 is saved as 3.14.
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.x) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.y) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.position.z) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.x) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.y) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)RoundTwo(CardsArray[x].card.transform.eulerAngles.z) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.x) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.y) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.z) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.x) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.y) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.eulerAngles.z) + ",";
 				string tempparent = "N";
-				xx = 0;
 				for (xx = 0;xx < 12; xx++) {
 					// The parent tag is "B" plus a base index from 0 to 11, else "C" plus a card
 					// index, else "N" when the parent is neither.
@@ -130,34 +129,31 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				GUISettingss.savedGame = GUISettingss.savedGame + tempparent;
 				GUISettingss.savedGame = GUISettingss.savedGame + "|";
 			}
-			int temp = -1;
-			xx = 0;
+			int wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card1 != null) {
-					if (card1.card == CardsArray[xx].card) temp = xx;
+					if (card1.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
-			temp = -1;
-			xx = 0;
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
+			wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card2 != null) {
-					if (card2.card == CardsArray[xx].card) temp = xx;
+					if (card2.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
-			temp = -1;
-			xx = 0;
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
+			wasteindex = -1;
 			for (xx = 0;xx < 52; xx++) {
 				if (card3 != null) {
-					if (card3.card == CardsArray[xx].card) temp = xx;
+					if (card3.card == CardsArray[xx].card) wasteindex = xx;
 				}
 			}
-			GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)temp + "|";
+			GUISettingss.savedGame = GUISettingss.savedGame + wasteindex + "|";
 			for (x = 0;x < DeckArray.length; x++) {
 				for (xx = 0;xx < 52; xx++) {
 					if (((CardClass)DeckArray[x]).card == CardsArray[xx].card) {
-						GUISettingss.savedGame = GUISettingss.savedGame + (System.Object)xx + "|";
+						GUISettingss.savedGame = GUISettingss.savedGame + xx + "|";
 						break;
 					}
 				}
@@ -191,10 +187,10 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		// shown again, with Start rerun, on return.
 		if ((prevlevel != Application.loadedLevelName && Application.loadedLevelName != "Game")) {
 			for (int x = 0;x < 52; x++) {
-				if ((bool)CardsArray[x].card) CardsArray[x].card.SetActive(false);
+				if (CardsArray[x].card) CardsArray[x].card.SetActive(false);
 			}
 			for (int y = 0;y < 12; y++) {
-				if ((bool)(UnityEngine.Object)BasesArray[y]) BasesArray[y].SetActive(false);
+				if (BasesArray[y]) BasesArray[y].SetActive(false);
 			}
 		}
 		if ((prevlevel != Application.loadedLevelName && Application.loadedLevelName == "Game")) {
@@ -208,14 +204,14 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		}
 		prevlevel = Application.loadedLevelName;
 		if ((checkgame && !finished)) {
-			int h1 = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h2 = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h3 = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-			int h4 = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base1count = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base2count = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base3count = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+			int base4count = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			// Each base counts its own Rigidbody as well as those of the cards under it, so a full
 			// foundation reads 14. Above 13 on all four bases means all 52 cards are on the
 			// foundations.
-			if ((h1 > 13 && h2 > 13 && h3 > 13 && h4 > 13)) {
+			if ((base1count > 13 && base2count > 13 && base3count > 13 && base4count > 13)) {
 				finished = true;
 				GetComponent<AudioSource>().clip = finish;
 				GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f,1.2f);
@@ -266,8 +262,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.RightControl);
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.LeftCommand);
 		if (ctrl == false) ctrl = Input.GetKey (KeyCode.RightCommand);
-		bool ctrlkey = ctrl;
-		if ((!finished && !dealing && Application.loadedLevelName == "Game" && !ControlCardKlondike.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && ctrlkey == true)))) {
+		if ((!finished && !dealing && Application.loadedLevelName == "Game" && !ControlCardKlondike.grabbing && !GameController.animating && (CameraControl.doubletap || Input.GetKeyDown("u") || (Input.GetKeyDown("z") && ctrl == true)))) {
 			if (MovesArray.length > 0) {
 				object thelay = MovesArray.Pop();
 				// A true entry records a deal from the stock. Any other entry records a card move,
@@ -276,8 +271,8 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					// With no waste cards and an empty HelperArray, the last deal was a recycle.
 					// Popping the whole deck back into HelperArray reverses that recycle's order.
 					if ((HelperArray.length == 0 && card1 == null && card2 == null && card3 == null)) {
-						int hell = DeckArray.length;
-						for (int x = 0;x < hell; x++) {
+						int decklength = DeckArray.length;
+						for (int x = 0;x < decklength; x++) {
 							HelperArray.Push(DeckArray.Pop());
 						}
 					}
@@ -336,8 +331,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				GetComponent<AudioSource>().clip = undosound;
 				// The undo pitch rises with the history still left. With 30 moves remaining it is
 				// 1.3; with none it is 1.0.
-				float undotemp = MovesArray.length * 0.01f;
-				GetComponent<AudioSource>().pitch = 1 + undotemp;
+				GetComponent<AudioSource>().pitch = 1 + MovesArray.length * 0.01f;
 				GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 				GetComponent<AudioSource>().Play();
 			}
@@ -376,29 +370,26 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			// the newer cards parented to it.
 			card1.card.transform.DetachChildren();
 			// Older waste cards are lowered by 4 so the next three dealt cards lie above them.
-			float temp = card1.card.transform.position.y - 4;
-			Vector3 temp2 = card1.card.transform.position;
-			temp2.y = temp;
-			card1.card.transform.position = temp2;
+			Vector3 lowered = card1.card.transform.position;
+			lowered.y = card1.card.transform.position.y - 4;
+			card1.card.transform.position = lowered;
 			card1 = null;
 		}
 		if ((card2 != null && card2.card.layer == 11)) {
 			HelperArray.Push(card2);
 			card2.card.transform.parent = transform;
 			card2.card.transform.DetachChildren();
-			float temp = card2.card.transform.position.y - 4;
-			Vector3 temp2 = card2.card.transform.position;
-			temp2.y = temp;
-			card2.card.transform.position = temp2;
+			Vector3 lowered = card2.card.transform.position;
+			lowered.y = card2.card.transform.position.y - 4;
+			card2.card.transform.position = lowered;
 			card2 = null;
 		}
 		if ((card3 != null && card3.card.layer == 11)) {
 			HelperArray.Push(card3);
 			card3.card.transform.parent = transform;
-			float temp = card3.card.transform.position.y - 4;
-			Vector3 temp2 = card3.card.transform.position;
-			temp2.y = temp;
-			card3.card.transform.position = temp2;
+			Vector3 lowered = card3.card.transform.position;
+			lowered.y = card3.card.transform.position.y - 4;
+			card3.card.transform.position = lowered;
 			card3 = null;
 		}
 		// When the stock is empty, the waste is turned back into the stock. Popping HelperArray
@@ -419,18 +410,16 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				((CardClass)DeckArray[x]).card.transform.parent = transform;
 				((CardClass)DeckArray[x]).card.transform.DetachChildren();
 				((CardClass)DeckArray[x]).card.transform.position = new Vector3(20.45f - 3 * spacing, (float)x * 0.025f + 0.025f, 20 - offy);
-				int temp1 = 90;
-				Quaternion temp2 = ((CardClass)DeckArray[x]).card.transform.rotation;
-				Vector3 temp3 = temp2.eulerAngles;
-				temp3.x = temp1;
-				temp2.eulerAngles = temp3;
-				((CardClass)DeckArray[x]).card.transform.rotation = temp2;
-				int temp4 = 0;
-				Quaternion temp5 = ((CardClass)DeckArray[x]).card.transform.rotation;
-				Vector3 temp6 = temp5.eulerAngles;
-				temp6.y = temp4;
-				temp5.eulerAngles = temp6;
-				((CardClass)DeckArray[x]).card.transform.rotation = temp5;
+				Quaternion turned = ((CardClass)DeckArray[x]).card.transform.rotation;
+				Vector3 angles = turned.eulerAngles;
+				angles.x = 90;
+				turned.eulerAngles = angles;
+				((CardClass)DeckArray[x]).card.transform.rotation = turned;
+				Quaternion levelled = ((CardClass)DeckArray[x]).card.transform.rotation;
+				Vector3 levelledangles = levelled.eulerAngles;
+				levelledangles.y = 0;
+				levelled.eulerAngles = levelledangles;
+				((CardClass)DeckArray[x]).card.transform.rotation = levelled;
 				((CardClass)DeckArray[x]).card.SendMessage("MakeHelper",false);
 				((CardClass)DeckArray[x]).card.SendMessage("MakePlaying",false);
 				((CardClass)DeckArray[x]).card.SendMessage("MakeLast",false);
@@ -442,10 +431,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				object theobj1 = DeckArray.Pop();
 				if (!(theobj1 is CardClass)) theobj1 = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1, typeof(CardClass));
 				card1 = (CardClass)theobj1;
-				float temp = 1.5f;
-				Vector3 temp2 = card1.card.transform.position;
-				temp2.y = temp;
-				card1.card.transform.position = temp2;
+				Vector3 lifted = card1.card.transform.position;
+				lifted.y = 1.5f;
+				card1.card.transform.position = lifted;
 				// With spacing 2.2 and offy 1, the three waste slots sit at x 16.05, 17.15 and
 				// 18.25, all at z 19.
 				card1.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 1, 1.5f, 20 - offy));
@@ -464,10 +452,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					object theobj1x = DeckArray.Pop();
 					if (!(theobj1x is CardClass)) theobj1x = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1x, typeof(CardClass));
 					card2 = (CardClass)theobj1x;
-					float temp = 2;
-					Vector3 temp2 = card2.card.transform.position;
-					temp2.y = temp;
-					card2.card.transform.position = temp2;
+					Vector3 lifted = card2.card.transform.position;
+					lifted.y = 2;
+					card2.card.transform.position = lifted;
 					card2.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 1.5f, 2, 20 - offy));
 					card2.card.SendMessage("FlipCard");
 					card2.card.SendMessage("MakeHelper",true);
@@ -484,10 +471,9 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					object theobj1x = DeckArray.Pop();
 					if (!(theobj1x is CardClass)) theobj1x = Boo.Lang.Runtime.RuntimeServices.Coerce(theobj1x, typeof(CardClass));
 					card3 = (CardClass)theobj1x;
-					float temp = 2.5f;
-					Vector3 temp2 = card3.card.transform.position;
-					temp2.y = temp;
-					card3.card.transform.position = temp2;
+					Vector3 lifted = card3.card.transform.position;
+					lifted.y = 2.5f;
+					card3.card.transform.position = lifted;
 					card3.card.SendMessage("MoveCard",new Vector3(20.45f - 3 * spacing + spacing * 2, 2.5f, 20 - offy));
 					card3.card.SendMessage("FlipCard");
 					card3.card.SendMessage("MakeHelper",true);
@@ -520,16 +506,16 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 	}
 
 	public virtual void AutoPlay() {
-		int h1 = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h2 = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h3 = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
-		int h4 = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base1count = base1.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base2count = base2.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base3count = base3.GetComponentsInChildren(typeof(Rigidbody)).Length;
+		int base4count = base4.GetComponentsInChildren(typeof(Rigidbody)).Length;
 		for (int x = 0;x < 52; x++) {
 			ControlCardKlondike tempcard = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
 			// The next card a foundation accepts has the number equal to that base's Rigidbody
 			// count. An empty base reads 1 and takes the ace; a base holding ace to 4 reads 5 and
 			// takes the 5. Suits 1 to 4 map to base1 to base4.
-			if ((CardsArray[x].number == h1 && CardsArray[x].suite == 1 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base1count && CardsArray[x].suite == 1 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				// A card in the stock or waste pile can only go up if it is one of the three
 				// face-up cards. Other cards must be the last of their column with nothing on top
 				// (childCount 0).
@@ -543,7 +529,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h2 && CardsArray[x].suite == 2 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base2count && CardsArray[x].suite == 2 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");
@@ -552,7 +538,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h3 && CardsArray[x].suite == 3 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base3count && CardsArray[x].suite == 3 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");
@@ -561,7 +547,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 					break;
 				}
 			}
-			if ((CardsArray[x].number == h4 && CardsArray[x].suite == 4 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
+			if ((CardsArray[x].number == base4count && CardsArray[x].suite == 4 && tempcard.thelast && CardsArray[x].card.transform.childCount == 0)) {
 				if ((!tempcard.helper || (tempcard.helper && ((card1 != null && CardsArray[x].number == card1.number && CardsArray[x].suite == card1.suite) || (card2 != null && CardsArray[x].number == card2.number && CardsArray[x].suite == card2.suite) || (card3 != null && CardsArray[x].number == card3.number && CardsArray[x].suite == card3.suite))))) {
 					if (Application.loadedLevelName == "Game") {
 						CardsArray[x].card.SendMessage("TryAutoPlay");

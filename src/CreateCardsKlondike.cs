@@ -88,7 +88,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 	/// "Klondike". A finished game saves an empty string.
 	/// </summary>
 	public virtual void SaveGame() {
-		ControlCardKlondike e = null;
+		ControlCardKlondike cardscript = null;
 		GUISettingss.savedGame = string.Empty;
 		if (finished) {
 			PlayerPrefs.SetString("SavedGame", GUISettingss.savedGame);
@@ -98,15 +98,15 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			int x = 0;
 			int xx = 0;
 			for (x = 0;x < 52; x++) {
-				e = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
-				GUISettingss.savedGame = GUISettingss.savedGame + e.mynumber + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + e.mysuite + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + e.mycolor + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thelast) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.flipable) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.thebase) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.playing) + ",";
-				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(e.helper) + ",";
+				cardscript = (ControlCardKlondike)CardsArray[x].card.GetComponent(typeof(ControlCardKlondike));
+				GUISettingss.savedGame = GUISettingss.savedGame + cardscript.mynumber + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + cardscript.mysuite + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + cardscript.mycolor + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(cardscript.thelast) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(cardscript.flipable) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(cardscript.thebase) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(cardscript.playing) + ",";
+				GUISettingss.savedGame = GUISettingss.savedGame + BoolChar(cardscript.helper) + ",";
 				GUISettingss.savedGame = GUISettingss.savedGame + CardsArray[x].card.layer + ",";
 				// Positions and angles keep two decimals; 3.14159 is saved as 3.14.
 				GUISettingss.savedGame = GUISettingss.savedGame + RoundTwo(CardsArray[x].card.transform.position.x) + ",";
@@ -167,7 +167,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 		
 	public virtual bool ParseBool(string str) {
 		// Only "T" reads as true; any other text, including "F", is false.
-		return (str == "T" ? 1 : 0) != 0;
+		return str == "T";
 	}
 
 	public virtual string BoolChar(bool bol) {
@@ -222,15 +222,15 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 				SaveGame();
 				// Cards are first taken out of their foundations and then freed to physics for the
 				// win scatter.
-				for (int xy = 0;xy < 52; xy++) {
-					CardsArray[xy].card.transform.parent = transform;
+				for (int i = 0;i < 52; i++) {
+					CardsArray[i].card.transform.parent = transform;
 				}
-				for (int xyx = 0;xyx < 52; xyx++) {
-					CardsArray[xyx].card.GetComponent<Rigidbody>().useGravity = true;
-					CardsArray[xyx].card.GetComponent<Rigidbody>().isKinematic = false;
-					CardsArray[xyx].card.GetComponent<Rigidbody>().freezeRotation = false;
-					CardsArray[xyx].card.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-					CardsArray[xyx].card.GetComponent<Rigidbody>().AddExplosionForce(500,new Vector3(25,-8f,25),50,3f);
+				for (int i = 0;i < 52; i++) {
+					CardsArray[i].card.GetComponent<Rigidbody>().useGravity = true;
+					CardsArray[i].card.GetComponent<Rigidbody>().isKinematic = false;
+					CardsArray[i].card.GetComponent<Rigidbody>().freezeRotation = false;
+					CardsArray[i].card.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+					CardsArray[i].card.GetComponent<Rigidbody>().AddExplosionForce(500,new Vector3(25,-8f,25),50,3f);
 				}
 			}
 			else {

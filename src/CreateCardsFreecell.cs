@@ -119,7 +119,7 @@ public partial class CreateCardsFreecell : MonoBehaviour
 
     public virtual bool ParseBool (string str)
     {
-        return str == "T" ? true : false;
+        return str == "T";
     }
 
     public virtual string BoolChar (bool bol)

@@ -104,7 +104,7 @@ public partial class CreateCardsSpider : MonoBehaviour {
 		}}
 		
 	public virtual bool  ParseBool (string str){
-	return (str == "T" ? 1 : 0) != 0;
+	return str == "T";
 	}
 	
 	public virtual string  BoolChar (bool bol){

@@ -264,28 +264,28 @@ public partial class CreateCardsTripeak : MonoBehaviour
 				}
 			}
 		}
-		bool movingback = false;
-		if (!(movingback))
+		bool modifierHeld = false;
+		if (!(modifierHeld))
 		{
-			movingback = Input.GetKey(KeyCode.LeftCommand);
+			modifierHeld = Input.GetKey(KeyCode.LeftCommand);
 		}
-		if (!(movingback))
+		if (!(modifierHeld))
 		{
-			movingback = Input.GetKey(KeyCode.RightCommand);
+			modifierHeld = Input.GetKey(KeyCode.RightCommand);
 		}
-		if (!(movingback))
+		if (!(modifierHeld))
 		{
-			movingback = Input.GetKey(KeyCode.LeftControl);
+			modifierHeld = Input.GetKey(KeyCode.LeftControl);
 		}
-		if (!(movingback))
+		if (!(modifierHeld))
 		{
-			movingback = Input.GetKey(KeyCode.RightControl);
+			modifierHeld = Input.GetKey(KeyCode.RightControl);
 		}
 		if (!finished && !dealing && Application.loadedLevelName == "Game" && !(ControlCardTripeak.grabbing) && !(GameController.animating))
 		{
 			// && binds tighter than ||, so "z" needs Command or Control while "u" and double tap
 			// need nothing.
-			if (CameraControl.doubletap || Input.GetKeyDown("u") || Input.GetKeyDown("z") && movingback)
+			if (CameraControl.doubletap || Input.GetKeyDown("u") || Input.GetKeyDown("z") && modifierHeld)
 			{
 				if (MovesArray.length > 0)
 				{

@@ -476,10 +476,10 @@ public class ControlCardCanfield : MonoBehaviour
 				CreateCardsCanfield.saveGame = true;
 				// false marks a tableau move and true a stock deal (see OnMouseUp); card1–3 are
 				// kept alongside for undo.
-				CreateCardsCanfield.MovesArray.Push((object)false);
-				CreateCardsCanfield.Card1Array.Push((object)CreateCardsCanfield.card1);
-				CreateCardsCanfield.Card2Array.Push((object)CreateCardsCanfield.card2);
-				CreateCardsCanfield.Card3Array.Push((object)CreateCardsCanfield.card3);
+				CreateCardsCanfield.MovesArray.Push(false);
+				CreateCardsCanfield.Card1Array.Push(CreateCardsCanfield.card1);
+				CreateCardsCanfield.Card2Array.Push(CreateCardsCanfield.card2);
+				CreateCardsCanfield.Card3Array.Push(CreateCardsCanfield.card3);
 				lastclicked = transform;
 			}
 			if (thelast && !flipable && playing && !grabbed)
@@ -641,10 +641,10 @@ public class ControlCardCanfield : MonoBehaviour
 						CreateCardsCanfield.CardsArray[i].card.SendMessage("SavePosition");
 					}
 					CreateCardsCanfield.saveGame = true;
-					CreateCardsCanfield.MovesArray.Push((object)true);
-					CreateCardsCanfield.Card1Array.Push((object)CreateCardsCanfield.card1);
-					CreateCardsCanfield.Card2Array.Push((object)CreateCardsCanfield.card2);
-					CreateCardsCanfield.Card3Array.Push((object)CreateCardsCanfield.card3);
+					CreateCardsCanfield.MovesArray.Push(true);
+					CreateCardsCanfield.Card1Array.Push(CreateCardsCanfield.card1);
+					CreateCardsCanfield.Card2Array.Push(CreateCardsCanfield.card2);
+					CreateCardsCanfield.Card3Array.Push(CreateCardsCanfield.card3);
 					lastclicked = transform;
 				}
 			}
@@ -792,16 +792,16 @@ public class ControlCardCanfield : MonoBehaviour
 			// A flag against re-entry during the snapshot. All ten stacks are pushed together, and
 			// their order must match PopAllPiles and UndoMove.
 			donotsave = true;
-			positions.Push((object)transform.position);
-			rotations.Push((object)transform.rotation);
-			parents.Push((object)transform.parent);
-			flipables.Push((object)flipable);
-			thelasts.Push((object)thelast);
-			thebases.Push((object)thebase);
-			helpers.Push((object)helper);
-			reserves.Push((object)reserve);
-			players.Push((object)playing);
-			layers.Push((object)base.gameObject.layer);
+			positions.Push(transform.position);
+			rotations.Push(transform.rotation);
+			parents.Push(transform.parent);
+			flipables.Push(flipable);
+			thelasts.Push(thelast);
+			thebases.Push(thebase);
+			helpers.Push(helper);
+			reserves.Push(reserve);
+			players.Push(playing);
+			layers.Push(base.gameObject.layer);
 			donotsave = false;
 		}
 	}

@@ -121,7 +121,7 @@ public class ControlCardTripeak : MonoBehaviour
 			if (ControlCardTripeak.thenumber != 0)
 			{
 				distance = (ControlCardTripeak.thecard.position - this.transform.position).magnitude;
-				ControlCardTripeak.dragcount = UnityScript.Lang.Extensions.get_length(ControlCardTripeak.thecard.GetComponentsInChildren(typeof(Rigidbody)));
+				ControlCardTripeak.dragcount = ControlCardTripeak.thecard.GetComponentsInChildren(typeof(Rigidbody)).Length;
 			}
 			selection = GUISettingss.selectionSet + 1;
 			if (this.thebase)

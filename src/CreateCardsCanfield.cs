@@ -503,7 +503,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			this.GetComponent<AudioSource>().clip = undosound;
 			// Pitch rises with the depth of the undo history. For example, 10 remaining moves
 			// gives a pitch of 1.1.
-			float pitchOffset = (float)CreateCardsCanfield.MovesArray.length * 0.01f;
+			float pitchOffset = CreateCardsCanfield.MovesArray.length * 0.01f;
 			this.GetComponent<AudioSource>().pitch = 1f + pitchOffset;
 			this.GetComponent<AudioSource>().volume = GUISettingss.volumeFX;
 			this.GetComponent<AudioSource>().Play();
@@ -571,7 +571,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 			{
 				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.parent = this.transform;
 				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.DetachChildren();
-				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.position = new Vector3(20.45f - 3 * CreateCardsCanfield.spacing, (i + 1) * 0.025f, (float)(20 - CreateCardsCanfield.offy));
+				((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.position = new Vector3(20.45f - 3 * CreateCardsCanfield.spacing, (i + 1) * 0.025f, 20 - CreateCardsCanfield.offy);
 				Quaternion rotation = ((CardClass)CreateCardsCanfield.DeckArray[i]).card.transform.rotation;
 				Vector3 eulerAngles = rotation.eulerAngles;
 				eulerAngles.x = 90f;
@@ -604,7 +604,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				Vector3 position4 = CreateCardsCanfield.card1.card.transform.position;
 				position4.y = 1.5f;
 				CreateCardsCanfield.card1.card.transform.position = position4;
-				CreateCardsCanfield.card1.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1f, 1.5f, (float)(20 - CreateCardsCanfield.offy)));
+				CreateCardsCanfield.card1.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1f, 1.5f, 20 - CreateCardsCanfield.offy));
 				CreateCardsCanfield.card1.card.SendMessage("FlipCard");
 				CreateCardsCanfield.card1.card.SendMessage("MakeHelper", true);
 				CreateCardsCanfield.card1.card.SendMessage("MakePlaying", true);
@@ -612,7 +612,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 				{
 					yield return null;
 				}
-				CreateCardsCanfield.card1.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1f, 0.2f, (float)(20 - CreateCardsCanfield.offy)));
+				CreateCardsCanfield.card1.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1f, 0.2f, 20 - CreateCardsCanfield.offy));
 			}
 			// Single-card mode deals only card1.
 			if (!GUISettingss.singlecard)
@@ -628,7 +628,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					Vector3 position5 = CreateCardsCanfield.card2.card.transform.position;
 					position5.y = 2f;
 					CreateCardsCanfield.card2.card.transform.position = position5;
-					CreateCardsCanfield.card2.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1.5f, 2f, (float)(20 - CreateCardsCanfield.offy)));
+					CreateCardsCanfield.card2.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1.5f, 2f, 20 - CreateCardsCanfield.offy));
 					CreateCardsCanfield.card2.card.SendMessage("FlipCard");
 					CreateCardsCanfield.card2.card.SendMessage("MakeHelper", true);
 					CreateCardsCanfield.card2.card.SendMessage("MakePlaying", true);
@@ -640,7 +640,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					{
 						yield return null;
 					}
-					CreateCardsCanfield.card2.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1.5f, 0.25f, (float)(20 - CreateCardsCanfield.offy)));
+					CreateCardsCanfield.card2.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 1.5f, 0.25f, 20 - CreateCardsCanfield.offy));
 				}
 				if (CreateCardsCanfield.DeckArray.length > 0)
 				{
@@ -653,7 +653,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					Vector3 position6 = CreateCardsCanfield.card3.card.transform.position;
 					position6.y = 2.5f;
 					CreateCardsCanfield.card3.card.transform.position = position6;
-					CreateCardsCanfield.card3.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 2f, 2.5f, (float)(20 - CreateCardsCanfield.offy)));
+					CreateCardsCanfield.card3.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 2f, 2.5f, 20 - CreateCardsCanfield.offy));
 					CreateCardsCanfield.card3.card.SendMessage("FlipCard");
 					CreateCardsCanfield.card3.card.SendMessage("MakeHelper", true);
 					CreateCardsCanfield.card3.card.SendMessage("MakePlaying", true);
@@ -664,7 +664,7 @@ public partial class CreateCardsCanfield : MonoBehaviour
 					{
 						yield return null;
 					}
-					CreateCardsCanfield.card3.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 2f, 0.3f, (float)(20 - CreateCardsCanfield.offy)));
+					CreateCardsCanfield.card3.card.SendMessage("MoveCard", new Vector3(20.45f - 3 * CreateCardsCanfield.spacing + CreateCardsCanfield.spacing * 2f, 0.3f, 20 - CreateCardsCanfield.offy));
 				}
 			}
 		}

@@ -36,7 +36,7 @@ public partial class CreateCardsCanfield
 				GameObject baseObject = UnityEngine.Object.Instantiate(this.BaseSample);
 				baseObject.transform.parent = this.transform;
 				float x = j < 8 ? 20.45f + (j % 4) * CreateCardsCanfield.spacing : 20.45f - 3 * CreateCardsCanfield.spacing;
-				baseObject.transform.position = new Vector3(x, 0f, (float)(20 - CreateCardsCanfield.offy - (j < 4 || j == 8 ? 0 : 4)));
+				baseObject.transform.position = new Vector3(x, 0f, 20 - CreateCardsCanfield.offy - (j < 4 || j == 8 ? 0 : 4));
 				baseObject.transform.eulerAngles = new Vector3(270f, 180f, 0f);
 				baseObject.SendMessage("MakeBase", true);
 				baseObject.SendMessage("ApplySuite", j < 4 ? j + 1 : 0);
@@ -113,7 +113,7 @@ public partial class CreateCardsCanfield
 		}
 		Vector3 faceup = new Vector3(270f, 180f, 0f);
 		float left = 20.45f - 3 * CreateCardsCanfield.spacing;
-		float top = (float)(20 - CreateCardsCanfield.offy);
+		float top = 20 - CreateCardsCanfield.offy;
 		for (int r = 0; r < 13; r++)
 		{
 			this.SetCard(CreateCardsCanfield.CardsArray[order[r]], r == 12, false, false, true, true, true, 9, new Vector3(left, 0.02f * (r + 1), top - 4f), faceup);

@@ -409,7 +409,7 @@ public partial class CreateCardsKlondike : MonoBehaviour {
 			{
 				((CardClass)DeckArray[x]).card.transform.parent = transform;
 				((CardClass)DeckArray[x]).card.transform.DetachChildren();
-				((CardClass)DeckArray[x]).card.transform.position = new Vector3(20.45f - 3 * spacing, (float)x * 0.025f + 0.025f, 20 - offy);
+				((CardClass)DeckArray[x]).card.transform.position = new Vector3(20.45f - 3 * spacing, x * 0.025f + 0.025f, 20 - offy);
 				Quaternion turned = ((CardClass)DeckArray[x]).card.transform.rotation;
 				Vector3 angles = turned.eulerAngles;
 				angles.x = 90;
